@@ -1,0 +1,216 @@
+using BlazorCRM.Infrastructure;
+using BlazorCRM.Model;
+using BlazorCRM.Resources;
+using Blazored.LocalStorage;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.Extensions.Localization;
+using MudBlazor;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace BlazorCRM.Pages.Accounts
+{
+    public class AccountFormDialog : ComponentBase
+    {
+        protected override void BuildRenderTree(RenderTreeBuilder __builder)
+        {
+            __builder.OpenComponent<MudDialog>(0);
+            __builder.AddAttribute(1, "DialogContent", (RenderFragment)((__builder2) => {
+                __builder2.OpenComponent<EditForm>(2);
+                __builder2.AddAttribute(3, "Model", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<object>(this.Account));
+                __builder2.AddAttribute(4, "OnValidSubmit", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Forms.EditContext>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Forms.EditContext>(this, new System.Action<Microsoft.AspNetCore.Components.Forms.EditContext>(this.OnValidSubmit))));
+                __builder2.AddAttribute(5, "ChildContent", (RenderFragment<EditContext>)((context) => (__builder3) => {
+                    __builder3.OpenComponent<DataAnnotationsValidator>(6);
+                    __builder3.CloseComponent();
+                    __builder3.AddMarkupContent(7, "\r\n            ");
+                    __builder3.OpenComponent<MudGrid>(8);
+                    __builder3.AddAttribute(9, "ChildContent", (RenderFragment)((__builder4) => {
+                        __builder4.OpenComponent<MudItem>(10);
+                        __builder4.AddAttribute(11, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddAttribute(12, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_0(__builder5, 13, 14, ((string)(_localizer["Account_Name"])), 15, Variant.Outlined, 16, Margin.Dense, 17, () => this.Account.AccountName, 18, this.Account.AccountName, 19, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.AccountName = (string)__value; }, this.Account.AccountName)));
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(20, "\r\n                ");
+                        __builder4.OpenComponent<MudItem>(21);
+                        __builder4.AddAttribute(22, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddAttribute(23, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_1(__builder5, 24, 25, ((string)(_localizer["Account_Number"])), 26, Variant.Outlined, 27, Margin.Dense, 28, () => this.Account.AccountNumber, 29, this.Account.AccountNumber, 30, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int?>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.AccountNumber = (int?)__value; }, this.Account.AccountNumber)));
+                        }));
+                        __builder4.CloseComponent();
+                    }));
+                    __builder3.CloseComponent();
+                    __builder3.AddMarkupContent(31, "\r\n            ");
+                    __builder3.OpenComponent<MudGrid>(32);
+                    __builder3.AddAttribute(33, "ChildContent", (RenderFragment)((__builder4) => {
+                        __builder4.OpenComponent<MudItem>(34);
+                        __builder4.AddAttribute(35, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddAttribute(36, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_2(__builder5, 37, 38, ((string)(_localizer["Primary_Contact"])), 39, Variant.Outlined, 40, Margin.Dense, 41, () => this.Account.PrimaryContact, 42, this.Account.PrimaryContact, 43, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.PrimaryContact = (string)__value; }, this.Account.PrimaryContact)));
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(44, "\r\n                ");
+                        __builder4.OpenComponent<MudItem>(45);
+                        __builder4.AddAttribute(46, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddAttribute(47, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_3(__builder5, 48, 49, ((string)(_localizer["Secondary_Contact"])), 50, Variant.Outlined, 51, Margin.Dense, 52, () => this.Account.SecondaryContact, 53, this.Account.SecondaryContact, 54, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.SecondaryContact = (string)__value; }, this.Account.SecondaryContact)));
+                        }));
+                        __builder4.CloseComponent();
+                    }));
+                    __builder3.CloseComponent();
+                    __builder3.AddMarkupContent(55, "\r\n            ");
+                    __builder3.OpenComponent<MudGrid>(56);
+                    __builder3.AddAttribute(57, "ChildContent", (RenderFragment)((__builder4) => {
+                        __builder4.OpenComponent<MudItem>(58);
+                        __builder4.AddAttribute(59, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddAttribute(60, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_4(__builder5, 61, 62, ((string)(_localizer["Primary_Phone"])), 63, Variant.Outlined, 64, Margin.Dense, 65, this.Account.PrimaryPhone, 66, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.PrimaryPhone = (string)__value; }, this.Account.PrimaryPhone)));
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(67, "\r\n                ");
+                        __builder4.OpenComponent<MudItem>(68);
+                        __builder4.AddAttribute(69, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddAttribute(70, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_5(__builder5, 71, 72, ((string)(_localizer["Secondary_Phone"])), 73, Variant.Outlined, 74, Margin.Dense, 75, this.Account.SecondaryPhone, 76, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.SecondaryPhone = (string)__value; }, this.Account.SecondaryPhone)));
+                        }));
+                        __builder4.CloseComponent();
+                    }));
+                    __builder3.CloseComponent();
+                    __builder3.AddMarkupContent(77, "\r\n            ");
+                    __builder3.OpenComponent<MudGrid>(78);
+                    __builder3.AddAttribute(79, "ChildContent", (RenderFragment)((__builder4) => {
+                        __builder4.OpenComponent<MudItem>(80);
+                        __builder4.AddAttribute(81, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddAttribute(82, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_6(__builder5, 83, 84, ((string)(_localizer["Fax"])), 85, Variant.Outlined, 86, Margin.Dense, 87, this.Account.Fax, 88, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Fax = (string)__value; }, this.Account.Fax)));
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(89, "\r\n                ");
+                        __builder4.OpenComponent<MudItem>(90);
+                        __builder4.AddAttribute(91, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddAttribute(92, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_7(__builder5, 93, 94, ((string)(_localizer["Website"])), 95, Variant.Outlined, 96, Margin.Dense, 97, this.Account.Website, 98, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Website = (string)__value; }, this.Account.Website)));
+                        }));
+                        __builder4.CloseComponent();
+                    }));
+                    __builder3.CloseComponent();
+                    __builder3.AddMarkupContent(99, "\r\n            ");
+                    __builder3.OpenComponent<MudGrid>(100);
+                    __builder3.AddAttribute(101, "ChildContent", (RenderFragment)((__builder4) => {
+                        __builder4.OpenComponent<MudItem>(102);
+                        __builder4.AddAttribute(103, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddAttribute(104, "ChildContent", (RenderFragment)((__builder5) => {
+                            __builder5.OpenComponent<MudSelect<string>>(105);
+                            __builder5.AddAttribute(106, "Label", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(((string)(_localizer["Select_Country"]))));
+                            __builder5.AddAttribute(107, "AnchorOrigin", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Origin>(Origin.BottomCenter));
+                            __builder5.AddAttribute(108, "Margin", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Margin>(Margin.Dense));
+                            __builder5.AddAttribute(109, "Variant", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Variant>(Variant.Outlined));
+                            __builder5.AddAttribute(110, "For", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Linq.Expressions.Expression<System.Func<string>>>(() => this.Account.Country));
+                            __builder5.AddAttribute(111, "Value", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.Account.Country));
+                            __builder5.AddAttribute(112, "ValueChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Country = (string)__value; }, this.Account.Country))));
+                            __builder5.AddAttribute(113, "ChildContent", (RenderFragment)((__builder6) => {
+                                foreach (var item in countries)
+                                {
+                                    global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudSelectItem_8(__builder6, 114, 115, item.CountryName);
+                                }
+                            }));
+                            __builder5.CloseComponent();
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(116, "\r\n                ");
+                        __builder4.OpenComponent<MudItem>(117);
+                        __builder4.AddAttribute(118, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
+                        __builder4.AddAttribute(119, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_9(__builder5, 120, 121, ((string)(_localizer["State"])), 122, Variant.Outlined, 123, Margin.Dense, 124, this.Account.State, 125, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.State = (string)__value; }, this.Account.State)));
+                        }));
+                        __builder4.CloseComponent();
+                    }));
+                    __builder3.CloseComponent();
+                    __builder3.AddMarkupContent(126, "\r\n            ");
+                    __builder3.OpenComponent<MudGrid>(127);
+                    __builder3.AddAttribute(128, "ChildContent", (RenderFragment)((__builder4) => {
+                        __builder4.OpenComponent<MudItem>(129);
+                        __builder4.AddAttribute(130, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(4));
+                        __builder4.AddAttribute(131, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_10(__builder5, 132, 133, ((string)(_localizer["Street"])), 134, Variant.Outlined, 135, Margin.Dense, 136, this.Account.Street, 137, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Street = (string)__value; }, this.Account.Street)));
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(138, "\r\n                ");
+                        __builder4.OpenComponent<MudItem>(139);
+                        __builder4.AddAttribute(140, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(4));
+                        __builder4.AddAttribute(141, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_11(__builder5, 142, 143, ((string)(_localizer["City"])), 144, Variant.Outlined, 145, Margin.Dense, 146, this.Account.City, 147, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.City = (string)__value; }, this.Account.City)));
+                        }));
+                        __builder4.CloseComponent();
+                        __builder4.AddMarkupContent(148, "\r\n                ");
+                        __builder4.OpenComponent<MudItem>(149);
+                        __builder4.AddAttribute(150, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(4));
+                        __builder4.AddAttribute(151, "ChildContent", (RenderFragment)((__builder5) => {
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_12(__builder5, 152, 153, ((string)(_localizer["Zip"])), 154, Variant.Outlined, 155, Margin.Dense, 156, this.Account.Zip, 157, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Zip = (string)__value; }, this.Account.Zip)));
+                        }));
+                        __builder4.CloseComponent();
+                    }));
+                    __builder3.CloseComponent();
+                    __builder3.AddMarkupContent(158, "\r\n            ");
+                    __builder3.OpenElement(159, "div");
+                    __builder3.AddAttribute(160, "class", "mt-4 d-flex justify-end");
+                    __builder3.OpenComponent<MudButton>(161);
+                    __builder3.AddAttribute(162, "Class", "form-cancel-btn");
+                    __builder3.AddAttribute(163, "OnClick", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, new System.Action(this.Cancel))));
+                    __builder3.AddAttribute(164, "ChildContent", (RenderFragment)((__builder4) => {
+                        __builder4.AddContent(165, _localizer["Cancel"]);
+                    }));
+                    __builder3.CloseComponent();
+                    __builder3.AddMarkupContent(166, "\r\n                ");
+                    __builder3.OpenComponent<MudButton>(167);
+                    __builder3.AddAttribute(168, "Class", "form-submit-btn");
+                    __builder3.AddAttribute(169, "Color", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Color>(Color.Primary));
+                    __builder3.AddAttribute(170, "ButtonType", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.ButtonType>(ButtonType.Submit));
+                    __builder3.AddAttribute(171, "ChildContent", (RenderFragment)((__builder4) => {
+                        __builder4.AddContent(172, _localizer["Save"]);
+                    }));
+                    __builder3.CloseComponent();
+                    __builder3.CloseElement();
+                }));
+                __builder2.CloseComponent();
+            }));
+            __builder.CloseComponent();
+        }
+        [CascadingParameter] private MudDialogInstance MudDialog { get; set; }
+        private void Cancel()
+        {
+            MudDialog.Cancel();
+        }
+        [Inject] private IDialogService _dialog { get; set; }
+        [Inject] private ISnackbar _snakBar { get; set; }
+        [Inject] private IClientPreferenceService _clientPreferenceService { get; set; }
+        [Inject] private NavigationManager _navigator { get; set; }
+        [Inject] private ILocalStorageService _localStorage { get; set; }
+        [Inject] private IStringLocalizer<Resource> _localizer { get; set; }
+        [Parameter] public AccountViewModel Account { get; set; } = new AccountViewModel();
+        public IList<CountryViewModel> countries = new List<CountryViewModel>();
+
+        protected override async Task OnInitializedAsync()
+        {
+            try
+            {
+                countries = Data.DataService.CountryViewModelData;
+            }
+            catch(Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+        }
+
+        private void OnValidSubmit(EditContext context)
+        {
+            if (context.Validate())
+            {
+                MudDialog.Close(DialogResult.Ok(Account));
+            }
+        }
+    }
+}

@@ -41,7 +41,7 @@ namespace BlazorCRM.Pages.Accounts
         {
             MaxWidth = MaxWidth.Small,
             FullWidth = true,
-            DisableBackdropClick = true,
+            BackdropClick = false,
             CloseButton = true
         };
 

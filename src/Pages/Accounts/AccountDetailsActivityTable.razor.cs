@@ -31,7 +31,7 @@ public partial class AccountDetailsActivityTable
     {
         MaxWidth = MaxWidth.Small,
         FullWidth = true,
-        DisableBackdropClick = true,
+        BackdropClick = false,
         CloseButton = true
     };
 

@@ -235,7 +235,7 @@ namespace BlazorCRM.Pages.Accounts
             }
         }
 
-        DialogOptions _dialogOption = new() { MaxWidth = MaxWidth.Medium, FullWidth = true, DisableBackdropClick = true, CloseButton = true };
+        DialogOptions _dialogOption = new() { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false, CloseButton = true };
 
         public bool loadingAccount = true;
     }

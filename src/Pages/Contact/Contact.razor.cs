@@ -34,7 +34,7 @@ namespace BlazorCRM.Pages.Contact
         {
             MaxWidth = MaxWidth.Medium,
             FullWidth = true,
-            DisableBackdropClick = true,
+            BackdropClick = false,
             CloseButton = true
         };
 

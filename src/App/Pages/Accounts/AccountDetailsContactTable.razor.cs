@@ -21,7 +21,7 @@ namespace BlazorCRM.Pages.Accounts
         [Inject] NavigationManager _navigator { get; set; }
         [Inject] ILocalStorageService _localStorage { get; set; }
         [Inject] private IStringLocalizer<Resource> _localizer { get; set; }
-        private DialogOptions _dialogOption = new DialogOptions() { MaxWidth = MaxWidth.Small, FullWidth = true, DisableBackdropClick = true, CloseButton = true };
+        private DialogOptions _dialogOption = new DialogOptions() { MaxWidth = MaxWidth.Small, FullWidth = true, BackdropClick = false, CloseButton = true };
         [Parameter] public int AccountId { get; set; }
         private AccountContactViewModel AccountContacts {get; set; }
 

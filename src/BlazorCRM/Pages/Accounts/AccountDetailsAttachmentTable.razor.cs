@@ -65,14 +65,13 @@ public class AccountDetailsAttachmentTable : ComponentBase
 
         builder.OpenComponent<MudFileUpload<IReadOnlyList<IBrowserFile>>>(3);
         builder.AddAttribute(4, "FilesChanged", EventCallback.Factory.Create<IReadOnlyList<IBrowserFile>>(this, UploadFiles));
-        builder.AddAttribute(5, "ButtonTemplate", (RenderFragment<string>)(context => b =>
+        builder.AddAttribute(5, "ActivatorContent", (RenderFragment)(b =>
         {
             b.OpenComponent<MudButton>(0);
             b.AddAttribute(1, "Class", "ml-2");
             b.AddAttribute(2, "HtmlTag", "label");
             b.AddAttribute(3, "Color", MudBlazor.Color.Success);
             b.AddAttribute(4, "StartIcon", AddIcon);
-            b.AddAttribute(5, "for", context);
             b.AddAttribute(6, "ChildContent", (RenderFragment)(c => c.AddContent(0, _localizer["New_Attachments"].Value)));
             b.CloseComponent();
         }));

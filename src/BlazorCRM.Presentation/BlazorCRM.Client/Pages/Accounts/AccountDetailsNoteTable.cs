@@ -162,7 +162,7 @@ namespace BlazorCRM.Pages.Accounts
         }
 
         DialogOptions _dialogOption = new DialogOptions()
-            { MaxWidth = MaxWidth.Large, FullWidth = true, DisableBackdropClick = true, CloseButton = true };
+            { MaxWidth = MaxWidth.Large, FullWidth = true, BackdropClick = false, CloseButton = true };
 
         async Task EditNote(int Id, int AccountId)
         {

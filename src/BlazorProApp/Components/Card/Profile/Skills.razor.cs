@@ -39,7 +39,7 @@ public class Skills : ComponentBase
     {
         MaxWidth = MaxWidth.Small,
         FullWidth = true,
-        DisableBackdropClick = true,
+        BackdropClick = false,
         CloseButton = true
     };
 
@@ -87,7 +87,7 @@ public class Skills : ComponentBase
                                 action.AddAttribute(31, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 6.41L17.59 5 12 10.59 6.41 5 5 6.41 10.59 12 5 17.59 6.41 19 12 13.41 17.59 19 19 17.59 13.41 12z\"/>");
                                 action.AddAttribute(32, "IconSize", Size.Small);
                                 action.AddAttribute(33, "Style", "height:auto;width:2rem;background:#ffffff");
-                                action.AddAttribute(34, "DisableElevation", true);
+                                action.AddAttribute(34, "DropShadow", false);
                                 action.AddAttribute(35, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteSkill(item.SkillName)));
                                 action.CloseComponent();
                             }));

@@ -117,7 +117,7 @@ public class ProductSummary : ComponentBase
       row.AddAttribute(79, "DataLabel", "STATUS");
       row.AddAttribute(80, "ChildContent", (RenderFragment)(td =>
       {
-        td.OpenComponent<MudChip>(81);
+        td.OpenComponent<MudChip<string>>(81);
         td.AddAttribute(82, "Color", (Color)Enum.Parse(typeof(Color), context.Color));
         td.AddAttribute(83, "ChildContent", (RenderFragment)(chip => chip.AddContent(84, context.Status)));
         td.CloseComponent();

@@ -51,14 +51,14 @@ namespace BlazorCRM.Shared.Components.Card.Dashboard
                     content.OpenComponent<MudDivider>(17);
                     content.CloseComponent();
                     content.AddMarkupContent(18, "\r\n        ");
-                    content.OpenComponent<MudList>(19);
+                    content.OpenComponent<MudList<string>>(19);
                     content.AddAttribute(20, "ChildContent", (RenderFragment)(list =>
                     {
                         if (!isLoading)
                         {
                             foreach (var item in countryWiseSales)
                             {
-                                list.OpenComponent<MudListItem>(21);
+                                list.OpenComponent<MudListItem<string>>(21);
                                 list.AddAttribute(22, "ChildContent", (RenderFragment)(listItem =>
                                 {
                                     listItem.OpenComponent<MudItem>(23);

@@ -1,0 +1,10 @@
+namespace BlazorCRM.Infrastructure
+{
+    public interface IClientPreferenceService
+    {
+    }
+
+    public class ClientPreferenceService : IClientPreferenceService
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace BlazorCRM.Model
+{
+    public class CountryViewModel
+    {
+        public string CountryName { get; set; }
+    }
+}

@@ -1,28 +1,33 @@
+using AngleSharp.Dom;
 using Bunit;
-using MudBlazor;
+using Bunit.Rendering;
 using Microsoft.AspNetCore.Components;
+using MudBlazor;
+
+// The pages share DataService's static lists, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BlazorCRM.Tests;
 
 /// <summary>A bUnit context with the services that Program registers, and MudBlazor's providers around a page.</summary>
 public abstract class CrmTestContext : BunitContext, IAsyncLifetime
 {
-    Task IAsyncLifetime.InitializeAsync() => Task.CompletedTask;
-
-    // MudBlazor's services are only async-disposable, so xunit must dispose the context asynchronously.
-    Task IAsyncLifetime.DisposeAsync() => DisposeAsync().AsTask();
-
     protected CrmTestContext()
     {
         Program.AddServices(Services);
         JSInterop.Mode = JSRuntimeMode.Loose;
     }
 
+    Task IAsyncLifetime.InitializeAsync() => Task.CompletedTask;
+
+    // MudBlazor's services are only async-disposable, so xunit must dispose the context asynchronously.
+    Task IAsyncLifetime.DisposeAsync() => DisposeAsync().AsTask();
+
     /// <summary>Renders the page after the popover, dialog and snackbar providers, as MainLayout does.</summary>
-    protected IRenderedComponent<TPage> RenderPage<TPage>(params (string Name, object Value)[] parameters)
+    protected IRenderedComponent<ContainerFragment> RenderPage<TPage>(params (string Name, object Value)[] parameters)
         where TPage : IComponent
     {
-        var host = Render(builder =>
+        return Render(builder =>
         {
             builder.OpenComponent<MudPopoverProvider>(0);
             builder.CloseComponent();
@@ -37,6 +42,27 @@ public abstract class CrmTestContext : BunitContext, IAsyncLifetime
             }
             builder.CloseComponent();
         });
-        return host.FindComponent<TPage>();
     }
+
+    /// <summary>Clicks the button (or icon button) whose text is the given text.</summary>
+    protected static void ClickButton(IRenderedComponent<ContainerFragment> host, string text) =>
+        host.FindAll("button").Single(button => button.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase)).Click();
+
+    /// <summary>Clicks the icon button at the given index in the table row that contains the text.</summary>
+    protected static void ClickRowAction(IRenderedComponent<ContainerFragment> host, string rowText, int action) =>
+        host.FindAll("tr").Single(row => row.TextContent.Contains(rowText)).QuerySelectorAll("button")[action].Click();
+
+    /// <summary>Types the value into the open dialog's field with that label.</summary>
+    protected static void Fill(IRenderedComponent<ContainerFragment> host, string label, string value) =>
+        Field(host, label).Change(value);
+
+    protected static IElement Field(IRenderedComponent<ContainerFragment> host, string label) =>
+        host.FindAll(".mud-dialog .mud-input-control")
+            .Single(control => control.QuerySelector("label")?.TextContent.Trim() == label)
+            .QuerySelector("input, textarea");
+
+    protected static void Submit(IRenderedComponent<ContainerFragment> host) => host.Find(".mud-dialog form").Submit();
+
+    protected static void AssertSnackbar(IRenderedComponent<ContainerFragment> host, string message) =>
+        host.WaitForAssertion(() => Assert.Contains(message, host.Find(".mud-snackbar-location-bottom-right, #mud-snackbar-container").TextContent));
 }

@@ -264,7 +264,7 @@ namespace BlazorCRM.Pages.Accounts
 
             P.Add("ContentText", $"{_localizer["Delete"]} {account.AccountName.ToString()}");
 
-            var result = await _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"]).Result;
+            var result = await _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"], P).Result;
 
             if (!result.Canceled)
             {

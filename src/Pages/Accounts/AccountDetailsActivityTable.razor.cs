@@ -83,9 +83,9 @@ public partial class AccountDetailsActivityTable
         var parameters = new DialogParameters();
         var AccountActivity = AccountActivities.Where(x => x.Id == Id).FirstOrDefault();
 
-        parameters.Add("ContentText", _localizer["Delete"]);
+        parameters.Add("ContentText", $"{_localizer["Delete"]} {AccountActivity.Title}");
 
-        var result = await _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"]).Result;
+        var result = await _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"], parameters).Result;
         if (!result.Canceled)
         {
         

@@ -197,7 +197,7 @@ namespace BlazorCRM.Pages.Accounts
 
                 paramaters.Add("ContentText", _localizer["Delete"] + " " + task.Name.ToString());
 
-                var dialog = await _dialog.Show<Shared.Components.DeleteConfirmationDialog>(_localizer["Delete"]).Result;
+                var dialog = await _dialog.Show<Shared.Components.DeleteConfirmationDialog>(_localizer["Delete"], paramaters).Result;
                 if (!dialog.Canceled)
                 {
                     if (AccountTasks.Where(x => x.Id == Id).FirstOrDefault() is not null)

@@ -69,7 +69,6 @@ public class AccountDetailsAttachmentTable : ComponentBase
         {
             b.OpenComponent<MudButton>(0);
             b.AddAttribute(1, "Class", "ml-2");
-            b.AddAttribute(2, "HtmlTag", "label");
             b.AddAttribute(3, "Color", MudBlazor.Color.Success);
             b.AddAttribute(4, "StartIcon", AddIcon);
             b.AddAttribute(6, "ChildContent", (RenderFragment)(c => c.AddContent(0, _localizer["New_Attachments"].Value)));
@@ -179,7 +178,7 @@ public class AccountDetailsAttachmentTable : ComponentBase
     {
         try
         {
-            AccountAttachments = DataService.AccountAttachmentViewModelData;
+            AccountAttachments = DataService.AccountAttachmentViewModelData.Where(x => x.AccountId == AccountId).ToList();
         }
         catch(Exception e)
         {

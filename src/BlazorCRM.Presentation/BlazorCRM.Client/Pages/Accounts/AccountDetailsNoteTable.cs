@@ -197,7 +197,7 @@ namespace BlazorCRM.Pages.Accounts
                 var parameters = new DialogParameters();
                 var item = AccountNotes.Where(x => x.Id == Id).FirstOrDefault();
                 parameters.Add("ContentText", _localizer["Delete"] + " " + item.Id);
-                var dialog = _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"]);
+                var dialog = _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"], parameters);
                 var result = await dialog.Result;
                 if (!result.Canceled)
                 {

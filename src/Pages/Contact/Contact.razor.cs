@@ -242,7 +242,7 @@ namespace BlazorCRM.Pages.Contact
             if (!result.Canceled)
             {
                 var contact = result.Data as ContactViewModel;
-                if (contacts.Count(p => p.Email == contact.Email) == 1)
+                if (contact.Email == Email)
                 {
                     contacts[_index] = contact;
                     _snakBar.Add(_localizer["Item_Updated"], Severity.Success);

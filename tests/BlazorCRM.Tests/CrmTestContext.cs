@@ -52,12 +52,12 @@ public abstract class CrmTestContext : BunitContext, IAsyncLifetime
     protected static void ClickRowAction(IRenderedComponent<ContainerFragment> host, string rowText, int action) =>
         host.FindAll("tr").Single(row => row.TextContent.Contains(rowText)).QuerySelectorAll("button")[action].Click();
 
-    /// <summary>Types the value into the open dialog's field with that label.</summary>
-    protected static void Fill(IRenderedComponent<ContainerFragment> host, string label, string value) =>
-        Field(host, label).Change(value);
+    /// <summary>Types the value into the field with that label, in the open dialog unless another scope is named.</summary>
+    protected static void Fill(IRenderedComponent<ContainerFragment> host, string label, string value, string scope = ".mud-dialog") =>
+        Field(host, label, scope).Change(value);
 
-    protected static IElement Field(IRenderedComponent<ContainerFragment> host, string label) =>
-        host.FindAll(".mud-dialog .mud-input-control")
+    protected static IElement Field(IRenderedComponent<ContainerFragment> host, string label, string scope = ".mud-dialog") =>
+        host.FindAll($"{scope} .mud-input-control")
             .Single(control => control.QuerySelector("label")?.TextContent.Trim() == label)
             .QuerySelector("input, textarea");
 

@@ -23,6 +23,14 @@ public partial class LoginForm
 
     public async Task Submit()
     {
-
+        var account = await _localStorage.GetItemAsync<CreateAccount>(RegisterForm.AccountStorageKey);
+        if (account != null && account.Email == _userLogin.Email && account.Password == _userLogin.Password)
+        {
+            _navigator.NavigateTo("/");
+        }
+        else
+        {
+            _snakBar.Add(_localizer["Invalid_Login"], Severity.Error);
+        }
     }
 }

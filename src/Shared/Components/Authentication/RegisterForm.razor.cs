@@ -176,9 +176,14 @@ namespace BlazorCRM.Shared.Components.Authentication
             builder.CloseComponent();
         };
 
+        /// <summary>The local storage key of the signed-up account: there is no sign-in server, local storage stands in for it.</summary>
+        public const string AccountStorageKey = "account";
+
         public async Task Submit()
         {
-
+            await _localStorage.SetItemAsync(AccountStorageKey, register);
+            _snakBar.Add(_localizer["Account_Created"], Severity.Success);
+            _navigator.NavigateTo("/login");
         }
     }
 }

@@ -2,7 +2,7 @@ using AngleSharp.Dom;
 using Bunit;
 using Bunit.Rendering;
 using Microsoft.AspNetCore.Components;
-using MudBlazor;
+using BlazorCRM.Shared;
 
 // The pages share DataService's static lists, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -23,23 +23,24 @@ public abstract class CrmTestContext : BunitContext, IAsyncLifetime
     // MudBlazor's services are only async-disposable, so xunit must dispose the context asynchronously.
     Task IAsyncLifetime.DisposeAsync() => DisposeAsync().AsTask();
 
-    /// <summary>Renders the page after the popover, dialog and snackbar providers, as MainLayout does.</summary>
+    /// <summary>Renders the page inside its layout (AuthLayout where it names one, else MainLayout), whose MudBlazor providers show its dialogs and snackbars.</summary>
     protected IRenderedComponent<ContainerFragment> RenderPage<TPage>(params (string Name, object Value)[] parameters)
         where TPage : IComponent
     {
+        var layout = typeof(TPage).GetCustomAttributes(typeof(LayoutAttribute), true).Cast<LayoutAttribute>().SingleOrDefault()?.LayoutType ?? typeof(MainLayout);
         return Render(builder =>
         {
-            builder.OpenComponent<MudPopoverProvider>(0);
-            builder.CloseComponent();
-            builder.OpenComponent<MudDialogProvider>(1);
-            builder.CloseComponent();
-            builder.OpenComponent<MudSnackbarProvider>(2);
-            builder.CloseComponent();
-            builder.OpenComponent<TPage>(3);
-            foreach (var (name, value) in parameters)
+            builder.OpenComponent<LayoutView>(0);
+            builder.AddAttribute(1, nameof(LayoutView.Layout), layout);
+            builder.AddAttribute(2, nameof(LayoutView.ChildContent), (RenderFragment)(page =>
             {
-                builder.AddAttribute(4, name, value);
-            }
+                page.OpenComponent<TPage>(0);
+                foreach (var (name, value) in parameters)
+                {
+                    page.AddAttribute(1, name, value);
+                }
+                page.CloseComponent();
+            }));
             builder.CloseComponent();
         });
     }

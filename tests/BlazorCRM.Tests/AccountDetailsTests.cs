@@ -56,9 +56,10 @@ public class AccountDetailsTests : CrmTestContext
         Fill(page, "Description", "Call back on Monday");
         Submit(page);
         page.WaitForAssertion(() => Assert.Contains("Call back on Monday", page.Find("table").TextContent));
+        Assert.Contains("Call back on Monday", RenderDetails(2, "Notes").Find("table").TextContent);
 
         ClickButton(page, "New Note");
-        Fill(page, "Id", "2");
+        Fill(page, "Id", "7");
         Fill(page, "Description", "Duplicate");
         Submit(page);
         AssertSnackbar(page, "The id already exists");
@@ -79,12 +80,13 @@ public class AccountDetailsTests : CrmTestContext
         Fill(page, "Description", "Renewal due in April");
         Submit(page);
         page.WaitForAssertion(() => Assert.Contains("Renewal due in April", page.Find("table").TextContent));
-        Assert.Equal("Renewal due in March", DataService.AccountNoteViewModelData.Single(n => n.Id == 2).Description);
+        Assert.Equal("Renewal due in April", DataService.AccountNoteViewModelData.Single(n => n.Id == 2).Description);
 
         ClickRowAction(page, "Renewal due in April", 1);
         Assert.Contains("Delete 2", page.Find(".mud-dialog").TextContent);
         ClickButton(page, "Delete");
         page.WaitForAssertion(() => Assert.DoesNotContain("Renewal due in April", page.Find("table").TextContent));
+        Assert.DoesNotContain(DataService.AccountNoteViewModelData, n => n.Id == 2);
     }
 
     [Fact]
@@ -97,9 +99,10 @@ public class AccountDetailsTests : CrmTestContext
         Fill(page, "Name", "Send invoice");
         Submit(page);
         page.WaitForAssertion(() => Assert.Contains("Send invoice", page.Find("table").TextContent));
+        Assert.Contains(DataService.AccountTaskViewModelData, t => t.AccountId == 2 && t.Name == "Send invoice");
 
         ClickButton(page, "New Task");
-        Fill(page, "Id", "2");
+        Fill(page, "Id", "8");
         Fill(page, "Name", "Duplicate");
         Submit(page);
         AssertSnackbar(page, "The id already exists");
@@ -120,11 +123,13 @@ public class AccountDetailsTests : CrmTestContext
         Fill(page, "Name", "Schedule second demo");
         Submit(page);
         page.WaitForAssertion(() => Assert.Contains("Schedule second demo", page.Find("table").TextContent));
+        Assert.Equal("Schedule second demo", DataService.AccountTaskViewModelData.Single(t => t.Id == 2).Name);
 
         ClickRowAction(page, "Schedule second demo", 1);
         Assert.Contains("Delete Schedule second demo", page.Find(".mud-dialog").TextContent);
         ClickButton(page, "Delete");
         page.WaitForAssertion(() => Assert.DoesNotContain("Schedule second demo", page.Find("table").TextContent));
+        Assert.DoesNotContain(DataService.AccountTaskViewModelData, t => t.Id == 2);
     }
 
     [Fact]
@@ -138,6 +143,7 @@ public class AccountDetailsTests : CrmTestContext
         select.InvokeAsync(() => select.Instance.SelectedValuesChanged.InvokeAsync(DataService.ContactViewModelData.Select(c => c.Email).ToHashSet()));
         ClickButton(page, "Save");
         page.WaitForAssertion(() => Assert.Contains("priya.sharma@example.in", page.Find("table").TextContent));
+        Assert.Contains("priya.sharma@example.in", RenderDetails(3, "Contacts").Find("table").TextContent);
 
         ClickButton(page, "Add Contacts");
         Assert.Contains("No contacts available", page.Find(".mud-dialog").TextContent);
@@ -178,16 +184,20 @@ public class AccountDetailsTests : CrmTestContext
         Assert.Contains("Meeting", row);
         Assert.Contains("05 January 2027 09:30 AM", row);
         Assert.Contains("05 January 2027 11:00 AM", row);
+        Assert.Contains(DataService.AccountsActivityViewModelData, a => a.AccountId == 2 && a.Title == "Site visit");
 
         ClickRowAction(page, "Site visit", 0);
         Fill(page, "Title", "Office visit");
         Submit(page);
         page.WaitForAssertion(() => Assert.Contains("Office visit", page.Find("table").TextContent));
+        Assert.Contains(DataService.AccountsActivityViewModelData, a => a.Title == "Office visit");
+        Assert.DoesNotContain(DataService.AccountsActivityViewModelData, a => a.Title == "Site visit");
 
         ClickRowAction(page, "Office visit", 1);
         Assert.Contains("Delete Office visit", page.Find(".mud-dialog").TextContent);
         ClickButton(page, "Delete");
         page.WaitForAssertion(() => Assert.DoesNotContain("Office visit", page.Find("table").TextContent));
+        Assert.DoesNotContain(DataService.AccountsActivityViewModelData, a => a.Title == "Office visit");
     }
 
     [Fact]
@@ -215,5 +225,6 @@ public class AccountDetailsTests : CrmTestContext
         ClickButton(page, "Delete");
         page.WaitForAssertion(() => Assert.DoesNotContain("first.txt", page.Find("table").TextContent));
         Assert.Contains("second.txt", page.Find("table").TextContent);
+        Assert.Equal(new[] { "second.txt" }, DataService.AccountAttachmentViewModelData.Where(a => a.AccountId == 3).Select(a => a.File.FileName));
     }
 }

@@ -21,6 +21,12 @@ public class ContactTests : CrmTestContext
         {
             Assert.Contains(field, row);
         }
+
+        var pageSize = page.FindComponent<MudTablePager>().FindComponent<MudSelect<int>>();
+        pageSize.InvokeAsync(() => pageSize.Instance.ValueChanged.InvokeAsync(25));
+        ClickRowAction(page, "john.smith@acme.com", 0);
+        ClickButton(page, "Cancel");
+        page.WaitForAssertion(() => Assert.Equal(DataService.ContactViewModelData.Count, page.FindAll("tbody tr").Count));
     }
 
     [Fact]

@@ -69,6 +69,7 @@ public partial class AccountDetailsActivityTable
             {
                 var updatedItem = result.Data as AccountActivityViewModel;
                 AccountActivities[selectedItemIndex] = updatedItem;
+                DataService.AccountsActivityViewModelData[DataService.AccountsActivityViewModelData.IndexOf(selectedItem)] = updatedItem;
                 _snakBar.Add(_localizer["Item_Updated"], Severity.Success);
             }
             catch (Exception)
@@ -92,6 +93,7 @@ public partial class AccountDetailsActivityTable
             if (AccountActivities.Where(x => x.Id == Id).FirstOrDefault() is not null)
             {
                 AccountActivities.Remove(AccountActivity);
+                DataService.AccountsActivityViewModelData.Remove(AccountActivity);
                 _snakBar.Add(_localizer["Item_Deleted"], Severity.Success);
             }
             else
@@ -115,6 +117,7 @@ public partial class AccountDetailsActivityTable
             try
             {
                 AccountActivities.Add(item);
+                DataService.AccountsActivityViewModelData.Add(item);
                 _snakBar.Add(_localizer["Item_Added"], Severity.Success);
             }
             catch (Exception)

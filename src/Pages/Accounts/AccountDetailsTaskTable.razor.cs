@@ -177,6 +177,7 @@ namespace BlazorCRM.Pages.Accounts
                     if (resultTask.Id == Id)
                     {
                         AccountTasks[index] = resultTask;
+                        Data.DataService.AccountTaskViewModelData[Data.DataService.AccountTaskViewModelData.IndexOf(selectedItem)] = resultTask;
 
                         _snakBar.Add(_localizer["Item_Updated"], Severity.Success);
                     }
@@ -203,6 +204,7 @@ namespace BlazorCRM.Pages.Accounts
                     if (AccountTasks.Where(x => x.Id == Id).FirstOrDefault() is not null)
                     {
                         AccountTasks.Remove(task);
+                        Data.DataService.AccountTaskViewModelData.Remove(task);
 
                         _snakBar.Add(_localizer["Item_Deleted"], Severity.Success);
                     }
@@ -225,6 +227,7 @@ namespace BlazorCRM.Pages.Accounts
                 if (AccountTasks.Any(c => c.Id == newTask.Id) is not true)
                 {
                     AccountTasks.Add(newTask);
+                    Data.DataService.AccountTaskViewModelData.Add(newTask);
 
                     _snakBar.Add(_localizer["Item_Added"], Severity.Success);
                 }

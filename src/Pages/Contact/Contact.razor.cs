@@ -201,7 +201,8 @@ namespace BlazorCRM.Pages.Contact
 
         protected override Task OnAfterRenderAsync(bool firstRender)
         {
-            table.SetRowsPerPage(_pageSizeOptions[0]);
+            if (firstRender)
+                table.SetRowsPerPage(_pageSizeOptions[0]);
             return base.OnAfterRenderAsync(firstRender);
         }
 

@@ -137,6 +137,7 @@ namespace BlazorCRM.Pages.Accounts
                 if (AccountContacts == null)
                 {
                     AccountContacts = new() { AccountId = AccountId };
+                    DataService.AccountsContactViewModelData.Add(AccountContacts);
                 }
                 FetchData();
             }

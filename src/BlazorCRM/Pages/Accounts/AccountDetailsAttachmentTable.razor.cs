@@ -212,6 +212,7 @@ public class AccountDetailsAttachmentTable : ComponentBase
                     },
                     UpdadedDate = DateTime.Now,
                 });
+                DataService.AccountAttachmentViewModelData.Add(AccountAttachments[^1]);
             }
             catch (Exception ex)
             {
@@ -253,6 +254,7 @@ public class AccountDetailsAttachmentTable : ComponentBase
             if (accountAttachment != null)
             {
                 AccountAttachments.Remove(accountAttachment);
+                DataService.AccountAttachmentViewModelData.Remove(accountAttachment);
                 _snakBar.Add(_localizer["Item_Deleted"], Severity.Success);
             }
             else

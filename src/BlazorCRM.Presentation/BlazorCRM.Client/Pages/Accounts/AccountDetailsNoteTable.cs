@@ -180,6 +180,7 @@ namespace BlazorCRM.Pages.Accounts
                     {
                         var index = AccountNotes.IndexOf(item);
                         AccountNotes[index] = data;
+                        DataService.AccountNoteViewModelData[DataService.AccountNoteViewModelData.IndexOf(item)] = data;
                         _snakBar.Add(_localizer["Item_Updated"], Severity.Success);
                     }
                     else
@@ -205,6 +206,7 @@ namespace BlazorCRM.Pages.Accounts
                     if (action != null)
                     {
                         AccountNotes.Remove(item);
+                        DataService.AccountNoteViewModelData.Remove(item);
                         _snakBar.Add(_localizer["Item_Deleted"], Severity.Success);
                     }
                     else
@@ -228,6 +230,7 @@ namespace BlazorCRM.Pages.Accounts
                 if (!AccountNotes.Any(c => c.Id == newNote.Id))
                 {
                     AccountNotes.Add(newNote);
+                    DataService.AccountNoteViewModelData.Add(newNote);
                     _snakBar.Add(_localizer["Item_Added"], Severity.Success);
                 }
                 else

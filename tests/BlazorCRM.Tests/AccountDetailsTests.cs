@@ -14,6 +14,7 @@ public class AccountDetailsTests : CrmTestContext
     {
         var page = RenderPage<AccountDetails>(("AccountNumber", accountNumber.ToString()));
         page.FindAll(".mud-tab").Single(t => t.TextContent.Trim() == tab).Click();
+        Settle(page);
         return page;
     }
 

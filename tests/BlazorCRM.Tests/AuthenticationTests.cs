@@ -12,8 +12,11 @@ public class AuthenticationTests : CrmTestContext
 {
     private NavigationManager Navigator => Services.GetRequiredService<NavigationManager>();
 
-    private static void Type(IRenderedComponent<ContainerFragment> page, string placeholder, string value) =>
+    private static void Type(IRenderedComponent<ContainerFragment> page, string placeholder, string value)
+    {
         page.Find($"input[placeholder='{placeholder}']").Change(value);
+        Settle(page);
+    }
 
     private IRenderedComponent<ContainerFragment> SignIn(CreateAccount stored, string email, string password)
     {
@@ -23,6 +26,7 @@ public class AuthenticationTests : CrmTestContext
         Type(page, "Enter your email", email);
         Type(page, "Enter your password", password);
         page.Find("form").Submit();
+        Settle(page);
         return page;
     }
 
@@ -36,6 +40,7 @@ public class AuthenticationTests : CrmTestContext
         Type(page, "Enter your email", "ada@example.com");
         Type(page, "Enter your password", "analytical");
         page.Find("form").Submit();
+        Settle(page);
 
         var stored = JSInterop.VerifyInvoke("localStorage.setItem");
         Assert.Equal("account", stored.Arguments[0]);

@@ -45,24 +45,40 @@ public abstract class CrmTestContext : BunitContext, IAsyncLifetime
         });
     }
 
+    /// <summary>Waits until the renderer has handled what the test raised: bUnit's Click, Change and Submit return at once, before a busy renderer gets to them.</summary>
+    protected static void Settle(IRenderedComponent<ContainerFragment> host) => host.InvokeAsync(() => { }).GetAwaiter().GetResult();
+
     /// <summary>Clicks the button (or icon button) whose text is the given text.</summary>
-    protected static void ClickButton(IRenderedComponent<ContainerFragment> host, string text) =>
+    protected static void ClickButton(IRenderedComponent<ContainerFragment> host, string text)
+    {
         host.FindAll("button").Single(button => button.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase)).Click();
+        Settle(host);
+    }
 
     /// <summary>Clicks the icon button at the given index in the table row that contains the text.</summary>
-    protected static void ClickRowAction(IRenderedComponent<ContainerFragment> host, string rowText, int action) =>
+    protected static void ClickRowAction(IRenderedComponent<ContainerFragment> host, string rowText, int action)
+    {
         host.FindAll("tr").Single(row => row.TextContent.Contains(rowText)).QuerySelectorAll("button")[action].Click();
+        Settle(host);
+    }
 
     /// <summary>Types the value into the field with that label, in the open dialog unless another scope is named.</summary>
-    protected static void Fill(IRenderedComponent<ContainerFragment> host, string label, string value, string scope = ".mud-dialog") =>
+    protected static void Fill(IRenderedComponent<ContainerFragment> host, string label, string value, string scope = ".mud-dialog")
+    {
         Field(host, label, scope).Change(value);
+        Settle(host);
+    }
 
     protected static IElement Field(IRenderedComponent<ContainerFragment> host, string label, string scope = ".mud-dialog") =>
         host.FindAll($"{scope} .mud-input-control")
             .Single(control => control.QuerySelector("label")?.TextContent.Trim() == label)
             .QuerySelector("input, textarea");
 
-    protected static void Submit(IRenderedComponent<ContainerFragment> host) => host.Find(".mud-dialog form").Submit();
+    protected static void Submit(IRenderedComponent<ContainerFragment> host)
+    {
+        host.Find(".mud-dialog form").Submit();
+        Settle(host);
+    }
 
     protected static void AssertSnackbar(IRenderedComponent<ContainerFragment> host, string message) =>
         host.WaitForAssertion(() => Assert.Contains(message, host.Find(".mud-snackbar-location-bottom-right, #mud-snackbar-container").TextContent));

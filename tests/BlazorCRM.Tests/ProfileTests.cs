@@ -8,8 +8,11 @@ namespace BlazorCRM.Tests;
 
 public class ProfileTests : CrmTestContext
 {
-    private static void OpenTab(IRenderedComponent<ContainerFragment> page, string tab) =>
+    private static void OpenTab(IRenderedComponent<ContainerFragment> page, string tab)
+    {
         page.FindAll(".mud-tab").Single(t => t.TextContent.Trim() == tab).Click();
+        Settle(page);
+    }
 
     [Fact]
     public void The_profile_shows_the_user_card_contact_information_skills_and_description()
@@ -31,12 +34,14 @@ public class ProfileTests : CrmTestContext
         var page = RenderPage<Profile>();
 
         page.Find(".mud-card-actions button").Click();
+        Settle(page);
         Fill(page, "Skill Name", "Negotiation");
         Submit(page);
         page.WaitForAssertion(() => Assert.Contains("Negotiation", page.FindComponent<Skills>().Markup));
         Assert.Contains(DataService.SkillViewModelData, s => s.SkillName == "Negotiation");
 
         page.Find(".mud-card-actions button").Click();
+        Settle(page);
         Fill(page, "Skill Name", "Blazor");
         Submit(page);
         AssertSnackbar(page, "The skill already exists");

@@ -187,11 +187,14 @@ public class AccountDetailsTests : CrmTestContext
         Assert.Contains("05 January 2027 11:00 AM", row);
         Assert.Contains(DataService.AccountsActivityViewModelData, a => a.AccountId == 2 && a.Title == "Site visit");
 
+        var id = DataService.AccountsActivityViewModelData.Single(a => a.Title == "Site visit").Id;
+        Assert.Single(DataService.AccountsActivityViewModelData, a => a.Id == id);
+
         ClickRowAction(page, "Site visit", 0);
         Fill(page, "Title", "Office visit");
         Submit(page);
         page.WaitForAssertion(() => Assert.Contains("Office visit", page.Find("table").TextContent));
-        Assert.Contains(DataService.AccountsActivityViewModelData, a => a.Title == "Office visit");
+        Assert.Equal(id, DataService.AccountsActivityViewModelData.Single(a => a.Title == "Office visit").Id);
         Assert.DoesNotContain(DataService.AccountsActivityViewModelData, a => a.Title == "Site visit");
 
         ClickRowAction(page, "Office visit", 1);

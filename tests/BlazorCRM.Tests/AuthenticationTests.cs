@@ -1,6 +1,7 @@
 using System.Text.Json;
 using BlazorCRM.Model;
 using BlazorCRM.Pages.Authentication;
+using BlazorCRM.Shared.Components.Authentication;
 using Bunit;
 using Bunit.Rendering;
 using Microsoft.AspNetCore.Components;
@@ -45,7 +46,9 @@ public class AuthenticationTests : CrmTestContext
         var stored = JSInterop.VerifyInvoke("localStorage.setItem");
         Assert.Equal("account", stored.Arguments[0]);
         var account = JsonSerializer.Deserialize<CreateAccount>((string)stored.Arguments[1]);
-        Assert.Equal(("Ada Lovelace", "ada@example.com", "analytical"), (account.Name, account.Email, account.Password));
+        Assert.Equal(("Ada Lovelace", "ada@example.com"), (account.Name, account.Email));
+        Assert.DoesNotContain("analytical", account.Password);
+        Assert.Equal(RegisterForm.HashPassword("analytical", account.Password.Split('.')[0]), account.Password);
         AssertSnackbar(page, "Your account was created");
         Assert.EndsWith("/login", Navigator.Uri);
     }
@@ -53,7 +56,7 @@ public class AuthenticationTests : CrmTestContext
     [Fact]
     public void Sign_in_with_the_stored_email_and_password_opens_the_dashboard()
     {
-        SignIn(new CreateAccount { Name = "Ada", Email = "ada@example.com", Password = "analytical" }, "ada@example.com", "analytical");
+        SignIn(new CreateAccount { Name = "Ada", Email = "ada@example.com", Password = RegisterForm.HashPassword("analytical") }, "ada@example.com", "analytical");
 
         Assert.Equal(Navigator.BaseUri, Navigator.Uri);
     }
@@ -61,8 +64,9 @@ public class AuthenticationTests : CrmTestContext
     [Fact]
     public void Sign_in_with_a_wrong_password_or_an_unknown_email_shows_an_error_and_stays()
     {
-        var stored = new CreateAccount { Name = "Ada", Email = "ada@example.com", Password = "analytical" };
-        foreach (var (account, email, password) in new[] { (stored, "ada@example.com", "wrong"), (stored, "bob@example.com", "analytical"), (null, "ada@example.com", "analytical") })
+        var stored = new CreateAccount { Name = "Ada", Email = "ada@example.com", Password = RegisterForm.HashPassword("analytical") };
+        var plain = new CreateAccount { Name = "Ada", Email = "ada@example.com", Password = "analytical" };
+        foreach (var (account, email, password) in new[] { (stored, "ada@example.com", "wrong"), (stored, "bob@example.com", "analytical"), (null, "ada@example.com", "analytical"), (plain, "ada@example.com", "analytical") })
         {
             var page = SignIn(account, email, password);
 

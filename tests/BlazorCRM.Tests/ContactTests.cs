@@ -55,10 +55,11 @@ public class ContactTests : CrmTestContext
     }
 
     [Fact]
-    public void Edit_works_on_a_copy_and_refuses_a_changed_email()
+    public void Edit_works_on_a_copy_takes_a_new_email_and_refuses_another_contacts_email()
     {
         var contact = new ContactViewModel { FirstName = "Edit", LastName = "Me", Email = "edit.contact@example.com", Country = "India" };
         DataService.ContactViewModelData.Insert(0, contact);
+        DataService.AccountsContactViewModelData.Add(new AccountContactViewModel { AccountId = 99, ContactsEmail = { "edit.contact@example.com" } });
         var page = RenderPage<Contact>();
 
         ClickRowAction(page, "edit.contact@example.com", 0);
@@ -72,16 +73,19 @@ public class ContactTests : CrmTestContext
         AssertSnackbar(page, "Item updated");
         Assert.Equal("Delhi", DataService.ContactViewModelData.Single(c => c.Email == "edit.contact@example.com").City);
 
-        foreach (var changed in new[] { "new.address@example.com", "john.smith@acme.com" })
-        {
-            ClickRowAction(page, "edit.contact@example.com", 0);
-            Fill(page, "Email", changed);
-            Submit(page);
-            page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-dialog")));
-            Assert.Single(DataService.ContactViewModelData, c => c.Email == "edit.contact@example.com");
-            Assert.Single(DataService.ContactViewModelData, c => c.Email == "john.smith@acme.com");
-        }
+        ClickRowAction(page, "edit.contact@example.com", 0);
+        Fill(page, "Email", "john.smith@acme.com");
+        Submit(page);
         AssertSnackbar(page, "The email already exists");
+        Assert.Single(DataService.ContactViewModelData, c => c.Email == "edit.contact@example.com");
+        Assert.Single(DataService.ContactViewModelData, c => c.Email == "john.smith@acme.com");
+
+        ClickRowAction(page, "edit.contact@example.com", 0);
+        Fill(page, "Email", "new.address@example.com");
+        Submit(page);
+        page.WaitForAssertion(() => Assert.Single(DataService.ContactViewModelData, c => c.Email == "new.address@example.com"));
+        Assert.DoesNotContain(DataService.ContactViewModelData, c => c.Email == "edit.contact@example.com");
+        Assert.Equal(["new.address@example.com"], DataService.AccountsContactViewModelData.Single(a => a.AccountId == 99).ContactsEmail);
     }
 
     [Fact]

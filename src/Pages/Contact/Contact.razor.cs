@@ -243,9 +243,11 @@ namespace BlazorCRM.Pages.Contact
             if (!result.Canceled)
             {
                 var contact = result.Data as ContactViewModel;
-                if (contact.Email == Email)
+                if (contact.Email == Email || !contacts.Any(p => p.Email == contact.Email))
                 {
                     contacts[_index] = contact;
+                    foreach (var link in DataService.AccountsContactViewModelData)
+                        link.ContactsEmail = link.ContactsEmail.Select(e => e == Email ? contact.Email : e).ToList();
                     _snakBar.Add(_localizer["Item_Updated"], Severity.Success);
                 }
                 else

@@ -10,6 +10,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using BlazorCRM.Resources;
 using BlazorCRM.Model;
+using BlazorCRM.Data;
 
 namespace BlazorCRM.Pages.Accounts
 {
@@ -254,7 +255,8 @@ namespace BlazorCRM.Pages.Accounts
         void Cancel() => MudDialog.Cancel();
         void OnValidSubmit(EditContext context)
         {
-            AccountActivity.Id = new Random().Next();
+            if (AccountActivity.Id == 0)
+                AccountActivity.Id = DataService.AccountsActivityViewModelData.Select(x => x.Id).DefaultIfEmpty().Max() + 1;
             AccountActivity.From = (fromDate + fromTime) ?? DateTime.Now;
             AccountActivity.To = (toDate + toTime) ?? DateTime.Now;
             if (context.Validate())

@@ -24,7 +24,7 @@ public partial class LoginForm
     public async Task Submit()
     {
         var account = await _localStorage.GetItemAsync<CreateAccount>(RegisterForm.AccountStorageKey);
-        if (account != null && account.Email == _userLogin.Email && account.Password == _userLogin.Password)
+        if (account != null && account.Email == _userLogin.Email && account.Password == RegisterForm.HashPassword(_userLogin.Password, account.Password?.Split('.')[0]))
         {
             _navigator.NavigateTo("/");
         }

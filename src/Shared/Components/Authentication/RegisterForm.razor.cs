@@ -10,6 +10,8 @@ using MudBlazor;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Linq.Expressions;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading.Tasks;
 
 namespace BlazorCRM.Shared.Components.Authentication
@@ -179,9 +181,17 @@ namespace BlazorCRM.Shared.Components.Authentication
         /// <summary>The local storage key of the signed-up account: there is no sign-in server, local storage stands in for it.</summary>
         public const string AccountStorageKey = "account";
 
+        /// <summary>The stored form of a password: a random salt and the password's PBKDF2 hash with it, "salt.hash" in Base64; pass the stored value's salt to check a password. 10,000 rounds: the browser runs .NET's own PBKDF2, about 0.15 ms a round.</summary>
+        public static string HashPassword(string password, string salt = null)
+        {
+            salt ??= Convert.ToBase64String(RandomNumberGenerator.GetBytes(16));
+            var hash = Rfc2898DeriveBytes.Pbkdf2(Encoding.UTF8.GetBytes(password ?? ""), Encoding.UTF8.GetBytes(salt), 10_000, HashAlgorithmName.SHA256, 32);
+            return $"{salt}.{Convert.ToBase64String(hash)}";
+        }
+
         public async Task Submit()
         {
-            await _localStorage.SetItemAsync(AccountStorageKey, register);
+            await _localStorage.SetItemAsync(AccountStorageKey, new CreateAccount { Name = register.Name, Email = register.Email, Password = HashPassword(register.Password) });
             _snakBar.Add(_localizer["Account_Created"], Severity.Success);
             _navigator.NavigateTo("/login");
         }

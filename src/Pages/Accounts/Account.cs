@@ -61,7 +61,7 @@ namespace BlazorCRM.Pages.Accounts
                 toolbar.OpenComponent<MudButton>(10);
                 toolbar.AddAttribute(11, "Class", "ml-2");
                 toolbar.AddAttribute(12, "Color", Color.Success);
-                toolbar.AddAttribute(13, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M13 7h-2v4H7v2h4v4h2v-4h4v-2h-4V7zm-1-5C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm0 18c-4.41 0-8-3.59-8-8s3.59-8 8-8 8 3.59 8 8-3.59 8-8 8z\"/>");
+                toolbar.AddAttribute(13, "StartIcon", Icons.Material.Filled.AddCircleOutline);
                 toolbar.AddAttribute(14, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenAddAccountViewModelDialog));
                 toolbar.AddAttribute(15, "ChildContent", (RenderFragment)(text => text.AddContent(16, _localizer["Add_Account"].Value)));
                 toolbar.CloseComponent();
@@ -154,19 +154,19 @@ namespace BlazorCRM.Pages.Accounts
                     {
                         actions.OpenComponent<MudIconButton>(89);
                         actions.AddAttribute(90, "Size", Size.Small);
-                        actions.AddAttribute(91, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 4.5C7 4.5 2.73 7.61 1 12c1.73 4.39 6 7.5 11 7.5s9.27-3.11 11-7.5c-1.73-4.39-6-7.5-11-7.5zM12 17c-2.76 0-5-2.24-5-5s2.24-5 5-5 5 2.24 5 5-2.24 5-5 5zm0-8c-1.66 0-3 1.34-3 3s1.34 3 3 3 3-1.34 3-3-1.34-3-3-3z\"/>");
+                        actions.AddAttribute(91, "Icon", Icons.Material.Filled.Visibility);
                         actions.AddAttribute(92, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AccountDetails(context.AccountNumber ?? -1)));
                         actions.CloseComponent();
 
                         actions.OpenComponent<MudIconButton>(94);
                         actions.AddAttribute(95, "Size", Size.Small);
-                        actions.AddAttribute(96, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
+                        actions.AddAttribute(96, "Icon", Icons.Material.Filled.Edit);
                         actions.AddAttribute(97, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => EditAccount(context.PrimaryContact)));
                         actions.CloseComponent();
 
                         actions.OpenComponent<MudIconButton>(99);
                         actions.AddAttribute(100, "Size", Size.Small);
-                        actions.AddAttribute(101, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
+                        actions.AddAttribute(101, "Icon", Icons.Material.Filled.Delete);
                         actions.AddAttribute(102, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteAccount(context.PrimaryContact)));
                         actions.CloseComponent();
                     }));

@@ -37,11 +37,6 @@ public class AccountDetailsAttachmentTable : ComponentBase
 
     private IList<IBrowserFile> files = new List<IBrowserFile>();
 
-    private const string AddIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M13 7h-2v4H7v2h4v4h2v-4h4v-2h-4V7zm-1-5C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm0 18c-4.41 0-8-3.59-8-8s3.59-8 8-8 8 3.59 8 8-3.59 8-8 8z\"/>";
-    private const string OpenIcon = "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M14,2H6C4.9,2,4,2.9,4,4v16c0,1.1,0.89,2,1.99,2H15v-8h5V8L14,2z M13,9V3.5L18.5,9H13z M17,21.66V16h5.66v2h-2.24 l2.95,2.95l-1.41,1.41L19,19.41l0,2.24H17z\"/></g>";
-    private const string DownloadIcon = "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M5,20h14v-2H5V20z M19,9h-4V3H9v6H5l7,7L19,9z\"/></g>";
-    private const string DeleteIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>";
-
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudTable<AccountAttachmentViewModel>>(0);
@@ -70,7 +65,7 @@ public class AccountDetailsAttachmentTable : ComponentBase
             b.OpenComponent<MudButton>(0);
             b.AddAttribute(1, "Class", "ml-2");
             b.AddAttribute(3, "Color", MudBlazor.Color.Success);
-            b.AddAttribute(4, "StartIcon", AddIcon);
+            b.AddAttribute(4, "StartIcon", Icons.Material.Filled.AddCircleOutline);
             b.AddAttribute(6, "ChildContent", (RenderFragment)(c => c.AddContent(0, _localizer["New_Attachments"].Value)));
             b.CloseComponent();
         }));
@@ -146,19 +141,19 @@ public class AccountDetailsAttachmentTable : ComponentBase
             {
                 c.OpenComponent<MudIconButton>(0);
                 c.AddAttribute(1, "Size", MudBlazor.Size.Small);
-                c.AddAttribute(2, "Icon", OpenIcon);
+                c.AddAttribute(2, "Icon", Icons.Material.Filled.FileOpen);
                 c.AddAttribute(3, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OpenAttachment(context.File)));
                 c.CloseComponent();
 
                 c.OpenComponent<MudIconButton>(4);
                 c.AddAttribute(5, "Size", MudBlazor.Size.Small);
-                c.AddAttribute(6, "Icon", DownloadIcon);
+                c.AddAttribute(6, "Icon", Icons.Material.Filled.Download);
                 c.AddAttribute(7, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DownloadAttachment(context.File)));
                 c.CloseComponent();
 
                 c.OpenComponent<MudIconButton>(8);
                 c.AddAttribute(9, "Size", MudBlazor.Size.Small);
-                c.AddAttribute(10, "Icon", DeleteIcon);
+                c.AddAttribute(10, "Icon", Icons.Material.Filled.Delete);
                 c.AddAttribute(11, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteAttachment(context.Id)));
                 c.CloseComponent();
             }));

@@ -25,9 +25,6 @@ namespace BlazorCRM.Pages.Accounts
         [Parameter] public int AccountId { get; set; }
         private AccountContactViewModel AccountContacts {get; set; }
 
-        private const string AddIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M13 7h-2v4H7v2h4v4h2v-4h4v-2h-4V7zm-1-5C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm0 18c-4.41 0-8-3.59-8-8s3.59-8 8-8 8 3.59 8 8-3.59 8-8 8z\"/>";
-        private const string DeleteIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>";
-
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudTable<ContactViewModel>>(0);
@@ -43,7 +40,7 @@ namespace BlazorCRM.Pages.Accounts
                 toolbar.OpenComponent<MudButton>(9);
                 toolbar.AddAttribute(10, "Class", "ml-2");
                 toolbar.AddAttribute(11, "Color", Color.Success);
-                toolbar.AddAttribute(12, "StartIcon", AddIcon);
+                toolbar.AddAttribute(12, "StartIcon", Icons.Material.Filled.AddCircleOutline);
                 toolbar.AddAttribute(13, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenAddContactViewModelDialog));
                 toolbar.AddAttribute(14, "ChildContent", (RenderFragment)(text => text.AddContent(15, _localizer["Add_Contacts"].Value)));
                 toolbar.CloseComponent();
@@ -112,7 +109,7 @@ namespace BlazorCRM.Pages.Accounts
                     {
                         item.OpenComponent<MudIconButton>(61);
                         item.AddAttribute(62, "Size", Size.Small);
-                        item.AddAttribute(63, "Icon", DeleteIcon);
+                        item.AddAttribute(63, "Icon", Icons.Material.Filled.Delete);
                         item.AddAttribute(64, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteTask(context.Email)));
                         item.CloseComponent();
                     }));

@@ -17,10 +17,6 @@ namespace BlazorCRM.Pages.Accounts
 {
     public class AccountDetailsTaskTable : ComponentBase
     {
-        private const string AddIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M13 7h-2v4H7v2h4v4h2v-4h4v-2h-4V7zm-1-5C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm0 18c-4.41 0-8-3.59-8-8s3.59-8 8-8 8 3.59 8 8-3.59 8-8 8z\"/>";
-        private const string EditIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>";
-        private const string DeleteIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>";
-
         [Parameter] public int AccountId { get; set; }
 
         public IList<AccountTaskViewModel> AccountTasks { get; set; }
@@ -48,7 +44,7 @@ namespace BlazorCRM.Pages.Accounts
                 toolbar.OpenComponent<MudButton>(10);
                 toolbar.AddAttribute(11, "Class", "ml-2");
                 toolbar.AddAttribute(12, "Color", Color.Success);
-                toolbar.AddAttribute(13, "StartIcon", AddIcon);
+                toolbar.AddAttribute(13, "StartIcon", Icons.Material.Filled.AddCircleOutline);
                 toolbar.AddAttribute(14, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OpenAddTaskViewModelDialog(AccountId)));
                 toolbar.AddAttribute(15, "ChildContent", (RenderFragment)(text => text.AddContent(16, _localizer["New_Task"].Value)));
                 toolbar.CloseComponent();
@@ -119,13 +115,13 @@ namespace BlazorCRM.Pages.Accounts
                     {
                         item.OpenComponent<MudIconButton>(67);
                         item.AddAttribute(68, "Size", Size.Small);
-                        item.AddAttribute(69, "Icon", EditIcon);
+                        item.AddAttribute(69, "Icon", Icons.Material.Filled.Edit);
                         item.AddAttribute(70, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => EditTask(context.Id ?? -1, AccountId)));
                         item.CloseComponent();
 
                         item.OpenComponent<MudIconButton>(72);
                         item.AddAttribute(73, "Size", Size.Small);
-                        item.AddAttribute(74, "Icon", DeleteIcon);
+                        item.AddAttribute(74, "Icon", Icons.Material.Filled.Delete);
                         item.AddAttribute(75, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteTask(context.Id ?? -1)));
                         item.CloseComponent();
                     }));

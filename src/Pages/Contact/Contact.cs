@@ -54,7 +54,7 @@ namespace BlazorCRM.Pages.Contact
                 toolbar.OpenComponent<MudButton>(10);
                 toolbar.AddAttribute(11, "Class", "ml-2");
                 toolbar.AddAttribute(12, "Color", Color.Success);
-                toolbar.AddAttribute(13, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M13 7h-2v4H7v2h4v4h2v-4h4v-2h-4V7zm-1-5C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm0 18c-4.41 0-8-3.59-8-8s3.59-8 8-8 8 3.59 8 8-3.59 8-8 8z\"/>");
+                toolbar.AddAttribute(13, "StartIcon", Icons.Material.Filled.AddCircleOutline);
                 toolbar.AddAttribute(14, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenAddContactViewModelDialog));
                 toolbar.AddAttribute(15, "ChildContent", (RenderFragment)(text => text.AddContent(16, _localizer["Add_Contact"].Value)));
                 toolbar.CloseComponent();
@@ -159,13 +159,13 @@ namespace BlazorCRM.Pages.Contact
                     {
                         item.OpenComponent<MudIconButton>(95);
                         item.AddAttribute(96, "Size", Size.Small);
-                        item.AddAttribute(97, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
+                        item.AddAttribute(97, "Icon", Icons.Material.Filled.Edit);
                         item.AddAttribute(98, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => EditContact(context.Email)));
                         item.CloseComponent();
 
                         item.OpenComponent<MudIconButton>(100);
                         item.AddAttribute(101, "Size", Size.Small);
-                        item.AddAttribute(102, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>");
+                        item.AddAttribute(102, "Icon", Icons.Material.Filled.Delete);
                         item.AddAttribute(103, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteContact(context.Email)));
                         item.CloseComponent();
                     }));

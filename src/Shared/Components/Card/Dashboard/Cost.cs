@@ -44,7 +44,7 @@ public class Cost : ComponentBase
                     header.AddAttribute(17, "ChildContent", (RenderFragment)(iconItem =>
                     {
                         iconItem.OpenComponent<MudIcon>(18);
-                        iconItem.AddAttribute(19, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M7 18c-1.1 0-1.99.9-1.99 2S5.9 22 7 22s2-.9 2-2-.9-2-2-2zM1 2v2h2l3.6 7.59-1.35 2.45c-.16.28-.25.61-.25.96 0 1.1.9 2 2 2h12v-2H7.42c-.14 0-.25-.11-.25-.25l.03-.12.9-1.63h7.45c.75 0 1.41-.41 1.75-1.03l3.58-6.49A1.003 1.003 0 0 0 20 4H5.21l-.94-2H1z\"/>");
+                        iconItem.AddAttribute(19, "Icon", Icons.Material.Filled.ShoppingCart);
                         iconItem.AddAttribute(20, "Title", "ShoppingCart");
                         iconItem.AddAttribute(21, "Color", Color.Error);
                         iconItem.CloseComponent();
@@ -84,7 +84,7 @@ public class Cost : ComponentBase
                     footer.AddAttribute(47, "ChildContent", (RenderFragment)(trend =>
                     {
                         trend.OpenComponent<MudIcon>(48);
-                        trend.AddAttribute(49, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M7 10l5 5 5-5z\"/>");
+                        trend.AddAttribute(49, "Icon", Icons.Material.Filled.ArrowDropDown);
                         trend.AddAttribute(50, "Size", Size.Small);
                         trend.AddAttribute(51, "Color", Color.Secondary);
                         trend.CloseComponent();

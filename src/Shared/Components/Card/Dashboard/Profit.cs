@@ -44,7 +44,7 @@ public class Profit : ComponentBase
                     header.AddAttribute(17, "ChildContent", (RenderFragment)(iconItem =>
                     {
                         iconItem.OpenComponent<MudIcon>(18);
-                        iconItem.AddAttribute(19, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M17 4h3v16h-3zM5 14h3v6H5zm6-5h3v11h-3z\"/>");
+                        iconItem.AddAttribute(19, "Icon", Icons.Material.Filled.SignalCellularAlt);
                         iconItem.AddAttribute(20, "Title", "Signal");
                         iconItem.AddAttribute(21, "Color", Color.Info);
                         iconItem.CloseComponent();
@@ -84,7 +84,7 @@ public class Profit : ComponentBase
                     footer.AddAttribute(47, "ChildContent", (RenderFragment)(trend =>
                     {
                         trend.OpenComponent<MudIcon>(48);
-                        trend.AddAttribute(49, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M7 14l5-5 5 5z\"/>");
+                        trend.AddAttribute(49, "Icon", Icons.Material.Filled.ArrowDropUp);
                         trend.AddAttribute(50, "Size", Size.Small);
                         trend.AddAttribute(51, "Color", Color.Success);
                         trend.CloseComponent();

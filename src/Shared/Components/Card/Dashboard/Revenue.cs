@@ -44,7 +44,7 @@ public class Revenue : ComponentBase
                     header.AddAttribute(17, "ChildContent", (RenderFragment)(iconItem =>
                     {
                         iconItem.OpenComponent<MudIcon>(18);
-                        iconItem.AddAttribute(19, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M5 8h2v8H5zm7 0H9c-.55 0-1 .45-1 1v6c0 .55.45 1 1 1h3c.55 0 1-.45 1-1V9c0-.55-.45-1-1-1zm-1 6h-1v-4h1v4zm7-6h-3c-.55 0-1 .45-1 1v6c0 .55.45 1 1 1h3c.55 0 1-.45 1-1V9c0-.55-.45-1-1-1zm-1 6h-1v-4h1v4z\"/><path d=\"M4 6h16v12H4z\" fill=\"none\"/><path d=\"M2 4v16h20V4H2zm2 14V6h16v12H4z\"/>");
+                        iconItem.AddAttribute(19, "Icon", Icons.Material.Filled.Money);
                         iconItem.AddAttribute(20, "Title", "Money");
                         iconItem.AddAttribute(21, "Color", Color.Warning);
                         iconItem.CloseComponent();
@@ -84,7 +84,7 @@ public class Revenue : ComponentBase
                     footer.AddAttribute(47, "ChildContent", (RenderFragment)(trend =>
                     {
                         trend.OpenComponent<MudIcon>(48);
-                        trend.AddAttribute(49, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M7 10l5 5 5-5z\"/>");
+                        trend.AddAttribute(49, "Icon", Icons.Material.Filled.ArrowDropDown);
                         trend.AddAttribute(50, "Size", Size.Small);
                         trend.AddAttribute(51, "Color", Color.Secondary);
                         trend.CloseComponent();

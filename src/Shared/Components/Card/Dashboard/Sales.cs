@@ -44,7 +44,7 @@ public class Sales : ComponentBase
                     header.AddAttribute(17, "ChildContent", (RenderFragment)(iconItem =>
                     {
                         iconItem.OpenComponent<MudIcon>(18);
-                        iconItem.AddAttribute(19, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3.5 18.49l6-6.01 4 4L22 6.92l-1.41-1.41-7.09 7.97-4-4L2 16.99z\"/>");
+                        iconItem.AddAttribute(19, "Icon", Icons.Material.Filled.ShowChart);
                         iconItem.AddAttribute(20, "Title", "ShowChart");
                         iconItem.AddAttribute(21, "Color", Color.Primary);
                         iconItem.CloseComponent();
@@ -84,7 +84,7 @@ public class Sales : ComponentBase
                     footer.AddAttribute(47, "ChildContent", (RenderFragment)(trend =>
                     {
                         trend.OpenComponent<MudIcon>(48);
-                        trend.AddAttribute(49, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M7 14l5-5 5 5z\"/>");
+                        trend.AddAttribute(49, "Icon", Icons.Material.Filled.ArrowDropUp);
                         trend.AddAttribute(50, "Size", Size.Small);
                         trend.AddAttribute(51, "Color", Color.Success);
                         trend.CloseComponent();

@@ -52,7 +52,7 @@ public class ContactInformation : ComponentBase
             entry.AddAttribute(23, "ChildContent", (RenderFragment)(avatar =>
             {
               avatar.OpenComponent<MudIcon>(24);
-              avatar.AddAttribute(25, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6.62 10.79c1.44 2.83 3.76 5.14 6.59 6.59l2.2-2.2c.27-.27.67-.36 1.02-.24 1.12.37 2.33.57 3.57.57.55 0 1 .45 1 1V20c0 .55-.45 1-1 1-9.39 0-17-7.61-17-17 0-.55.45-1 1-1h3.5c.55 0 1 .45 1 1 0 1.25.2 2.45.57 3.57.11.35.03.74-.25 1.02l-2.2 2.2z\"/>");
+              avatar.AddAttribute(25, "Icon", Icons.Material.Filled.Phone);
               avatar.AddAttribute(26, "Style", "color:#968585");
               avatar.CloseComponent();
             }));
@@ -88,7 +88,7 @@ public class ContactInformation : ComponentBase
             entry.AddAttribute(49, "ChildContent", (RenderFragment)(avatar =>
             {
               avatar.OpenComponent<MudIcon>(50);
-              avatar.AddAttribute(51, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M20 2H4c-1.1 0-2 .9-2 2v18l4-4h14c1.1 0 2-.9 2-2V4c0-1.1-.9-2-2-2zm0 14H6l-2 2V4h16v12z\"/>");
+              avatar.AddAttribute(51, "Icon", Icons.Material.Filled.ChatBubbleOutline);
               avatar.AddAttribute(52, "Color", Color.Primary);
               avatar.CloseComponent();
             }));
@@ -124,7 +124,7 @@ public class ContactInformation : ComponentBase
             entry.AddAttribute(75, "ChildContent", (RenderFragment)(avatar =>
             {
               avatar.OpenComponent<MudIcon>(76);
-              avatar.AddAttribute(77, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 2C8.13 2 5 5.13 5 9c0 5.25 7 13 7 13s7-7.75 7-13c0-3.87-3.13-7-7-7zm0 9.5c-1.38 0-2.5-1.12-2.5-2.5s1.12-2.5 2.5-2.5 2.5 1.12 2.5 2.5-1.12 2.5-2.5 2.5z\"/>");
+              avatar.AddAttribute(77, "Icon", Icons.Material.Filled.LocationOn);
               avatar.AddAttribute(78, "Color", Color.Tertiary);
               avatar.CloseComponent();
             }));

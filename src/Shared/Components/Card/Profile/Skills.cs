@@ -84,7 +84,7 @@ public class Skills : ComponentBase
                             paper.AddAttribute(29, "ChildContent", (RenderFragment)(action =>
                             {
                                 action.OpenComponent<MudFab>(30);
-                                action.AddAttribute(31, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 6.41L17.59 5 12 10.59 6.41 5 5 6.41 10.59 12 5 17.59 6.41 19 12 13.41 17.59 19 19 17.59 13.41 12z\"/>");
+                                action.AddAttribute(31, "StartIcon", Icons.Material.Filled.Close);
                                 action.AddAttribute(32, "IconSize", Size.Small);
                                 action.AddAttribute(33, "Style", "height:auto;width:2rem;background:#ffffff");
                                 action.AddAttribute(34, "DropShadow", false);
@@ -106,7 +106,7 @@ public class Skills : ComponentBase
             {
                 actions.OpenComponent<MudButton>(40);
                 actions.AddAttribute(41, "Color", Color.Info);
-                actions.AddAttribute(42, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M13 7h-2v4H7v2h4v4h2v-4h4v-2h-4V7zm-1-5C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm0 18c-4.41 0-8-3.59-8-8s3.59-8 8-8 8 3.59 8 8-3.59 8-8 8z\"/>");
+                actions.AddAttribute(42, "StartIcon", Icons.Material.Filled.AddCircleOutline);
                 actions.AddAttribute(43, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenAddSkillViewModelDialog));
                 actions.CloseComponent();
             }));

@@ -248,7 +248,7 @@ namespace BlazorCRM.Pages.Accounts
 
                 if (User == PrimaryContact)
                 {
-                    accounts[index] = (userEditModel);
+                    accounts[index] = userEditModel;
                     _snakBar.Add(_localizer["Item_Updated"], Severity.Success);
                 }
                 else
@@ -262,7 +262,7 @@ namespace BlazorCRM.Pages.Accounts
             DialogParameters P = new DialogParameters();
             var account = accounts.Where(x => x.PrimaryContact == PrimaryContact).FirstOrDefault();
 
-            P.Add("ContentText", $"{_localizer["Delete"]} {account.AccountName.ToString()}");
+            P.Add("ContentText", $"{_localizer["Delete"]} {account.AccountName}");
 
             var result = await _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"], P).Result;
 

@@ -59,7 +59,7 @@ namespace BlazorCRM.Pages.Accounts
                         grid.AddAttribute(12, "ChildContent", (RenderFragment)(item =>
                         {
                             item.OpenComponent<MudTextField<string>>(13);
-                            item.AddAttribute(14, "Label", (string)_localizer["Title"]);
+                            item.AddAttribute(14, "Label", _localizer["Title"]);
                             item.AddAttribute(15, "Variant", Variant.Outlined);
                             item.AddAttribute(16, "Margin", Margin.Dense);
                             item.AddAttribute(17, "For", (System.Linq.Expressions.Expression<Func<string>>)(() => AccountActivity.Title));
@@ -79,7 +79,7 @@ namespace BlazorCRM.Pages.Accounts
                         grid.AddAttribute(25, "ChildContent", (RenderFragment)(item =>
                         {
                             item.OpenComponent<MudTextField<string>>(26);
-                            item.AddAttribute(27, "Label", (string)_localizer["Description"]);
+                            item.AddAttribute(27, "Label", _localizer["Description"]);
                             item.AddAttribute(28, "Class", "mt-4");
                             item.AddAttribute(29, "Lines", 3);
                             item.AddAttribute(30, "Variant", Variant.Outlined);
@@ -102,7 +102,7 @@ namespace BlazorCRM.Pages.Accounts
                         {
                             item.OpenComponent<MudTextField<int>>(41);
                             item.AddAttribute(42, "ReadOnly", true);
-                            item.AddAttribute(43, "Label", (string)_localizer["Account_Id"]);
+                            item.AddAttribute(43, "Label", _localizer["Account_Id"]);
                             item.AddAttribute(44, "Variant", Variant.Outlined);
                             item.AddAttribute(45, "Margin", Margin.Dense);
                             item.AddAttribute(46, "For", (System.Linq.Expressions.Expression<Func<int>>)(() => AccountActivity.AccountId));
@@ -119,7 +119,7 @@ namespace BlazorCRM.Pages.Accounts
                         {
                             item.OpenComponent<MudSelect<ActivityType>>(54);
                             item.AddAttribute(55, "Variant", Variant.Outlined);
-                            item.AddAttribute(56, "Label", (string)_localizer["Activity_Type"]);
+                            item.AddAttribute(56, "Label", _localizer["Activity_Type"]);
                             item.AddAttribute(57, "Margin", Margin.Dense);
                             item.AddAttribute(58, "Value", AccountActivity.Type);
                             item.AddAttribute(59, "ValueChanged", EventCallback.Factory.Create<ActivityType>(this, (ActivityType value) => AccountActivity.Type = value));
@@ -151,10 +151,10 @@ namespace BlazorCRM.Pages.Accounts
                             item.AddAttribute(73, "Rounded", true);
                             item.AddAttribute(74, "PickerVariant", PickerVariant.Dialog);
                             item.AddAttribute(75, "AutoClose", true);
-                            item.AddAttribute(76, "Label", (string)_localizer["From"]);
+                            item.AddAttribute(76, "Label", _localizer["From"]);
                             item.AddAttribute(77, "DateFormat", "dd.MM.yyyy");
                             item.AddAttribute(78, "Editable", true);
-                            item.AddAttribute(79, "Placeholder", (string)_localizer["Select_Date"]);
+                            item.AddAttribute(79, "Placeholder", _localizer["Select_Date"]);
                             item.AddAttribute(80, "Date", fromDate);
                             item.AddAttribute(81, "DateChanged", EventCallback.Factory.Create<DateTime?>(this, (DateTime? value) => fromDate = value));
                             item.CloseComponent();
@@ -169,9 +169,9 @@ namespace BlazorCRM.Pages.Accounts
                             item.AddAttribute(87, "Rounded", true);
                             item.AddAttribute(88, "PickerVariant", PickerVariant.Dialog);
                             item.AddAttribute(89, "AutoClose", true);
-                            item.AddAttribute(90, "Label", (string)_localizer["Time"]);
+                            item.AddAttribute(90, "Label", _localizer["Time"]);
                             item.AddAttribute(91, "Editable", true);
-                            item.AddAttribute(92, "Placeholder", (string)_localizer["Time"]);
+                            item.AddAttribute(92, "Placeholder", _localizer["Time"]);
                             item.AddAttribute(93, "Time", fromTime);
                             item.AddAttribute(94, "TimeChanged", EventCallback.Factory.Create<TimeSpan?>(this, (TimeSpan? value) => fromTime = value));
                             item.CloseComponent();
@@ -193,10 +193,10 @@ namespace BlazorCRM.Pages.Accounts
                             item.AddAttribute(104, "Rounded", true);
                             item.AddAttribute(105, "PickerVariant", PickerVariant.Dialog);
                             item.AddAttribute(106, "AutoClose", true);
-                            item.AddAttribute(107, "Label", (string)_localizer["To"]);
+                            item.AddAttribute(107, "Label", _localizer["To"]);
                             item.AddAttribute(108, "DateFormat", "dd.MM.yyyy");
                             item.AddAttribute(109, "Editable", true);
-                            item.AddAttribute(110, "Placeholder", (string)_localizer["Select_Date"]);
+                            item.AddAttribute(110, "Placeholder", _localizer["Select_Date"]);
                             item.AddAttribute(111, "Date", toDate);
                             item.AddAttribute(112, "DateChanged", EventCallback.Factory.Create<DateTime?>(this, (DateTime? value) => toDate = value));
                             item.CloseComponent();
@@ -212,9 +212,9 @@ namespace BlazorCRM.Pages.Accounts
                             item.AddAttribute(119, "Rounded", true);
                             item.AddAttribute(120, "PickerVariant", PickerVariant.Dialog);
                             item.AddAttribute(121, "AutoClose", true);
-                            item.AddAttribute(122, "Label", (string)_localizer["Time"]);
+                            item.AddAttribute(122, "Label", _localizer["Time"]);
                             item.AddAttribute(123, "Editable", true);
-                            item.AddAttribute(124, "Placeholder", (string)_localizer["Time"]);
+                            item.AddAttribute(124, "Placeholder", _localizer["Time"]);
                             item.AddAttribute(125, "Time", toTime);
                             item.AddAttribute(126, "TimeChanged", EventCallback.Factory.Create<TimeSpan?>(this, (TimeSpan? value) => toTime = value));
                             item.CloseComponent();
@@ -228,13 +228,13 @@ namespace BlazorCRM.Pages.Accounts
                     form.OpenComponent<MudButton>(130);
                     form.AddAttribute(131, "Class", "form-cancel-btn");
                     form.AddAttribute(132, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
-                    form.AddAttribute(133, "ChildContent", (RenderFragment)(button => button.AddContent(134, (string)_localizer["Cancel"])));
+                    form.AddAttribute(133, "ChildContent", (RenderFragment)(button => button.AddContent(134, _localizer["Cancel"])));
                     form.CloseComponent();
                     form.OpenComponent<MudButton>(136);
                     form.AddAttribute(137, "Class", "form-submit-btn");
                     form.AddAttribute(138, "Color", Color.Primary);
                     form.AddAttribute(139, "ButtonType", ButtonType.Submit);
-                    form.AddAttribute(140, "ChildContent", (RenderFragment)(button => button.AddContent(141, (string)_localizer["Save"])));
+                    form.AddAttribute(140, "ChildContent", (RenderFragment)(button => button.AddContent(141, _localizer["Save"])));
                     form.CloseComponent();
                     form.CloseElement();
                 }));

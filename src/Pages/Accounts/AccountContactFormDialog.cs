@@ -40,8 +40,8 @@ namespace BlazorCRM.Pages.Accounts
             builder.AddAttribute(1, "DialogContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<MudSelect<string>>(2);
-                content.AddAttribute(3, "Label", (string)_localizer[label]);
-                content.AddAttribute(4, "SelectAllText", (string)_localizer["Select_All"]);
+                content.AddAttribute(3, "Label", _localizer[label]);
+                content.AddAttribute(4, "SelectAllText", _localizer["Select_All"]);
                 content.AddAttribute(5, "MultiSelection", true);
                 content.AddAttribute(6, "SelectAll", true);
                 content.AddAttribute(7, "SelectedValues", selectedContacts);
@@ -75,7 +75,7 @@ namespace BlazorCRM.Pages.Accounts
                 content.AddAttribute(25, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
                 content.AddAttribute(26, "ChildContent", (RenderFragment)(text =>
                 {
-                    text.AddContent(27, (string)_localizer["Cancel"]);
+                    text.AddContent(27, _localizer["Cancel"]);
                 }));
                 content.CloseComponent();
                 content.AddMarkupContent(28, "\r\n            ");
@@ -85,7 +85,7 @@ namespace BlazorCRM.Pages.Accounts
                 content.AddAttribute(32, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnSubmit));
                 content.AddAttribute(33, "ChildContent", (RenderFragment)(text =>
                 {
-                    text.AddContent(34, (string)_localizer["Save"]);
+                    text.AddContent(34, _localizer["Save"]);
                 }));
                 content.CloseComponent();
                 content.CloseElement();

@@ -65,7 +65,7 @@ namespace BlazorCRM.Pages.Accounts
                                 titleItem.AddAttribute(2, "Class", "ml-10 mb-1");
                                 titleItem.AddAttribute(3, "ChildContent", (RenderFragment)(title =>
                                 {
-                                    title.AddContent(0, (string)_localizer["Account_Details"]);
+                                    title.AddContent(0, _localizer["Account_Details"]);
                                 }));
                                 titleItem.CloseComponent();
                             }));
@@ -131,7 +131,7 @@ namespace BlazorCRM.Pages.Accounts
                 }
                 item.AddAttribute(3, "ChildContent", (RenderFragment)(label =>
                 {
-                    label.AddContent(0, (string)_localizer[labelKey]);
+                    label.AddContent(0, _localizer[labelKey]);
                     label.AddContent(1, ": ");
                     label.OpenComponent<MudText>(2);
                     label.AddAttribute(3, "Typo", Typo.button);
@@ -151,7 +151,7 @@ namespace BlazorCRM.Pages.Accounts
         {
             builder.OpenRegion(sequence);
             builder.OpenComponent<MudTabPanel>(0);
-            builder.AddAttribute(1, "Text", (string)_localizer[titleKey]);
+            builder.AddAttribute(1, "Text", _localizer[titleKey]);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(panel =>
             {
                 panel.OpenComponent<MudItem>(0);

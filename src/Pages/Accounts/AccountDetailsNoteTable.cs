@@ -137,7 +137,7 @@ namespace BlazorCRM.Pages.Accounts
             builder.AddAttribute(8, "PagerContent", (RenderFragment)(pager =>
             {
                 pager.OpenComponent<MudTablePager>(0);
-                pager.AddAttribute(1, "RowsPerPageString", (string)_localizer["Rows_Per_Page"]);
+                pager.AddAttribute(1, "RowsPerPageString", _localizer["Rows_Per_Page"]);
                 pager.CloseComponent();
             }));
             builder.CloseComponent();

@@ -192,7 +192,7 @@ namespace BlazorCRM.Pages.Accounts
                 var paramaters = new DialogParameters();
                 var task = AccountTasks.Where(x => x.Id == Id).FirstOrDefault();
 
-                paramaters.Add("ContentText", _localizer["Delete"] + " " + task.Name.ToString());
+                paramaters.Add("ContentText", _localizer["Delete"] + " " + task.Name);
 
                 var dialog = await _dialog.Show<Shared.Components.DeleteConfirmationDialog>(_localizer["Delete"], paramaters).Result;
                 if (!dialog.Canceled)

@@ -31,14 +31,14 @@ namespace BlazorCRM.Pages.Accounts
                         __builder4.OpenComponent<MudItem>(10);
                         __builder4.AddAttribute(11, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                         __builder4.AddAttribute(12, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_0(__builder5, 13, 14, ((string)(_localizer["Account_Name"])), 15, Variant.Outlined, 16, Margin.Dense, 17, () => this.Account.AccountName, 18, this.Account.AccountName, 19, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.AccountName = (string)__value; }, this.Account.AccountName)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_0(__builder5, 13, 14, _localizer["Account_Name"], 15, Variant.Outlined, 16, Margin.Dense, 17, () => this.Account.AccountName, 18, this.Account.AccountName, 19, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.AccountName = (string)__value; }, this.Account.AccountName)));
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(20, "\r\n                ");
                         __builder4.OpenComponent<MudItem>(21);
                         __builder4.AddAttribute(22, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                         __builder4.AddAttribute(23, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_1(__builder5, 24, 25, ((string)(_localizer["Account_Number"])), 26, Variant.Outlined, 27, Margin.Dense, 28, () => this.Account.AccountNumber, 29, this.Account.AccountNumber, 30, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int?>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.AccountNumber = (int?)__value; }, this.Account.AccountNumber)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_1(__builder5, 24, 25, _localizer["Account_Number"], 26, Variant.Outlined, 27, Margin.Dense, 28, () => this.Account.AccountNumber, 29, this.Account.AccountNumber, 30, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int?>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.AccountNumber = (int?)__value; }, this.Account.AccountNumber)));
                         }));
                         __builder4.CloseComponent();
                     }));
@@ -49,14 +49,14 @@ namespace BlazorCRM.Pages.Accounts
                         __builder4.OpenComponent<MudItem>(34);
                         __builder4.AddAttribute(35, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                         __builder4.AddAttribute(36, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_2(__builder5, 37, 38, ((string)(_localizer["Primary_Contact"])), 39, Variant.Outlined, 40, Margin.Dense, 41, () => this.Account.PrimaryContact, 42, this.Account.PrimaryContact, 43, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.PrimaryContact = (string)__value; }, this.Account.PrimaryContact)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_2(__builder5, 37, 38, _localizer["Primary_Contact"], 39, Variant.Outlined, 40, Margin.Dense, 41, () => this.Account.PrimaryContact, 42, this.Account.PrimaryContact, 43, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.PrimaryContact = (string)__value; }, this.Account.PrimaryContact)));
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(44, "\r\n                ");
                         __builder4.OpenComponent<MudItem>(45);
                         __builder4.AddAttribute(46, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                         __builder4.AddAttribute(47, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_3(__builder5, 48, 49, ((string)(_localizer["Secondary_Contact"])), 50, Variant.Outlined, 51, Margin.Dense, 52, () => this.Account.SecondaryContact, 53, this.Account.SecondaryContact, 54, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.SecondaryContact = (string)__value; }, this.Account.SecondaryContact)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_3(__builder5, 48, 49, _localizer["Secondary_Contact"], 50, Variant.Outlined, 51, Margin.Dense, 52, () => this.Account.SecondaryContact, 53, this.Account.SecondaryContact, 54, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.SecondaryContact = (string)__value; }, this.Account.SecondaryContact)));
                         }));
                         __builder4.CloseComponent();
                     }));
@@ -67,14 +67,14 @@ namespace BlazorCRM.Pages.Accounts
                         __builder4.OpenComponent<MudItem>(58);
                         __builder4.AddAttribute(59, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                         __builder4.AddAttribute(60, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_4(__builder5, 61, 62, ((string)(_localizer["Primary_Phone"])), 63, Variant.Outlined, 64, Margin.Dense, 65, this.Account.PrimaryPhone, 66, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.PrimaryPhone = (string)__value; }, this.Account.PrimaryPhone)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_4(__builder5, 61, 62, _localizer["Primary_Phone"], 63, Variant.Outlined, 64, Margin.Dense, 65, this.Account.PrimaryPhone, 66, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.PrimaryPhone = (string)__value; }, this.Account.PrimaryPhone)));
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(67, "\r\n                ");
                         __builder4.OpenComponent<MudItem>(68);
                         __builder4.AddAttribute(69, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                         __builder4.AddAttribute(70, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_5(__builder5, 71, 72, ((string)(_localizer["Secondary_Phone"])), 73, Variant.Outlined, 74, Margin.Dense, 75, this.Account.SecondaryPhone, 76, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.SecondaryPhone = (string)__value; }, this.Account.SecondaryPhone)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_5(__builder5, 71, 72, _localizer["Secondary_Phone"], 73, Variant.Outlined, 74, Margin.Dense, 75, this.Account.SecondaryPhone, 76, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.SecondaryPhone = (string)__value; }, this.Account.SecondaryPhone)));
                         }));
                         __builder4.CloseComponent();
                     }));
@@ -85,14 +85,14 @@ namespace BlazorCRM.Pages.Accounts
                         __builder4.OpenComponent<MudItem>(80);
                         __builder4.AddAttribute(81, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                         __builder4.AddAttribute(82, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_6(__builder5, 83, 84, ((string)(_localizer["Fax"])), 85, Variant.Outlined, 86, Margin.Dense, 87, this.Account.Fax, 88, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Fax = (string)__value; }, this.Account.Fax)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_6(__builder5, 83, 84, _localizer["Fax"], 85, Variant.Outlined, 86, Margin.Dense, 87, this.Account.Fax, 88, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Fax = (string)__value; }, this.Account.Fax)));
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(89, "\r\n                ");
                         __builder4.OpenComponent<MudItem>(90);
                         __builder4.AddAttribute(91, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                         __builder4.AddAttribute(92, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_7(__builder5, 93, 94, ((string)(_localizer["Website"])), 95, Variant.Outlined, 96, Margin.Dense, 97, this.Account.Website, 98, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Website = (string)__value; }, this.Account.Website)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_7(__builder5, 93, 94, _localizer["Website"], 95, Variant.Outlined, 96, Margin.Dense, 97, this.Account.Website, 98, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Website = (string)__value; }, this.Account.Website)));
                         }));
                         __builder4.CloseComponent();
                     }));
@@ -104,7 +104,7 @@ namespace BlazorCRM.Pages.Accounts
                         __builder4.AddAttribute(103, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                         __builder4.AddAttribute(104, "ChildContent", (RenderFragment)((__builder5) => {
                             __builder5.OpenComponent<MudSelect<string>>(105);
-                            __builder5.AddAttribute(106, "Label", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(((string)(_localizer["Select_Country"]))));
+                            __builder5.AddAttribute(106, "Label", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(_localizer["Select_Country"]));
                             __builder5.AddAttribute(107, "AnchorOrigin", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Origin>(Origin.BottomCenter));
                             __builder5.AddAttribute(108, "Margin", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Margin>(Margin.Dense));
                             __builder5.AddAttribute(109, "Variant", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Variant>(Variant.Outlined));
@@ -124,7 +124,7 @@ namespace BlazorCRM.Pages.Accounts
                         __builder4.OpenComponent<MudItem>(117);
                         __builder4.AddAttribute(118, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
                         __builder4.AddAttribute(119, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_9(__builder5, 120, 121, ((string)(_localizer["State"])), 122, Variant.Outlined, 123, Margin.Dense, 124, this.Account.State, 125, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.State = (string)__value; }, this.Account.State)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_9(__builder5, 120, 121, _localizer["State"], 122, Variant.Outlined, 123, Margin.Dense, 124, this.Account.State, 125, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.State = (string)__value; }, this.Account.State)));
                         }));
                         __builder4.CloseComponent();
                     }));
@@ -135,21 +135,21 @@ namespace BlazorCRM.Pages.Accounts
                         __builder4.OpenComponent<MudItem>(129);
                         __builder4.AddAttribute(130, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(4));
                         __builder4.AddAttribute(131, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_10(__builder5, 132, 133, ((string)(_localizer["Street"])), 134, Variant.Outlined, 135, Margin.Dense, 136, this.Account.Street, 137, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Street = (string)__value; }, this.Account.Street)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_10(__builder5, 132, 133, _localizer["Street"], 134, Variant.Outlined, 135, Margin.Dense, 136, this.Account.Street, 137, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Street = (string)__value; }, this.Account.Street)));
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(138, "\r\n                ");
                         __builder4.OpenComponent<MudItem>(139);
                         __builder4.AddAttribute(140, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(4));
                         __builder4.AddAttribute(141, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_11(__builder5, 142, 143, ((string)(_localizer["City"])), 144, Variant.Outlined, 145, Margin.Dense, 146, this.Account.City, 147, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.City = (string)__value; }, this.Account.City)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_11(__builder5, 142, 143, _localizer["City"], 144, Variant.Outlined, 145, Margin.Dense, 146, this.Account.City, 147, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.City = (string)__value; }, this.Account.City)));
                         }));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(148, "\r\n                ");
                         __builder4.OpenComponent<MudItem>(149);
                         __builder4.AddAttribute(150, "xs", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(4));
                         __builder4.AddAttribute(151, "ChildContent", (RenderFragment)((__builder5) => {
-                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_12(__builder5, 152, 153, ((string)(_localizer["Zip"])), 154, Variant.Outlined, 155, Margin.Dense, 156, this.Account.Zip, 157, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Zip = (string)__value; }, this.Account.Zip)));
+                            global::__Blazor.BlazorCRM.Pages.Accounts.AccountFormDialog.TypeInference.CreateMudTextField_12(__builder5, 152, 153, _localizer["Zip"], 154, Variant.Outlined, 155, Margin.Dense, 156, this.Account.Zip, 157, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { this.Account.Zip = (string)__value; }, this.Account.Zip)));
                         }));
                         __builder4.CloseComponent();
                     }));

@@ -41,7 +41,7 @@ namespace BlazorCRM.Pages.Accounts
             builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialogBuilder =>
             {
                 dialogBuilder.OpenComponent<EditForm>(2);
-                dialogBuilder.AddAttribute(3, "Model", (object)AccountNote);
+                dialogBuilder.AddAttribute(3, "Model", AccountNote);
                 dialogBuilder.AddAttribute(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
                 dialogBuilder.AddAttribute(5, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
                 {
@@ -56,7 +56,7 @@ namespace BlazorCRM.Pages.Accounts
                         gridBuilder.AddAttribute(11, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<int?>>(12);
-                            itemBuilder.AddAttribute(13, "Label", (string)_localizer["Id"]);
+                            itemBuilder.AddAttribute(13, "Label", _localizer["Id"]);
                             itemBuilder.AddAttribute(14, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(15, "Margin", Margin.Dense);
                             itemBuilder.AddAttribute(16, "For", (Expression<Func<int?>>)(() => AccountNote.Id));
@@ -72,7 +72,7 @@ namespace BlazorCRM.Pages.Accounts
                         {
                             itemBuilder.OpenComponent<MudTextField<int>>(22);
                             itemBuilder.AddAttribute(23, "Disabled", true);
-                            itemBuilder.AddAttribute(24, "Label", (string)_localizer["Account_Id"]);
+                            itemBuilder.AddAttribute(24, "Label", _localizer["Account_Id"]);
                             itemBuilder.AddAttribute(25, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(26, "Margin", Margin.Dense);
                             itemBuilder.AddAttribute(27, "For", (Expression<Func<int>>)(() => AccountNote.AccountId));
@@ -92,7 +92,7 @@ namespace BlazorCRM.Pages.Accounts
                         gridBuilder.AddAttribute(34, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<string>>(35);
-                            itemBuilder.AddAttribute(36, "Label", (string)_localizer["Description"]);
+                            itemBuilder.AddAttribute(36, "Label", _localizer["Description"]);
                             itemBuilder.AddAttribute(37, "Class", "mt-4");
                             itemBuilder.AddAttribute(38, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(39, "For", (Expression<Func<string>>)(() => AccountNote.Description));
@@ -113,7 +113,7 @@ namespace BlazorCRM.Pages.Accounts
                     formBuilder.AddAttribute(47, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
                     formBuilder.AddAttribute(48, "ChildContent", (RenderFragment)(buttonBuilder =>
                     {
-                        buttonBuilder.AddContent(49, (string)_localizer["Cancel"]);
+                        buttonBuilder.AddContent(49, _localizer["Cancel"]);
                     }));
                     formBuilder.CloseComponent();
 
@@ -123,7 +123,7 @@ namespace BlazorCRM.Pages.Accounts
                     formBuilder.AddAttribute(53, "ButtonType", ButtonType.Submit);
                     formBuilder.AddAttribute(54, "ChildContent", (RenderFragment)(buttonBuilder =>
                     {
-                        buttonBuilder.AddContent(55, (string)_localizer["Save"]);
+                        buttonBuilder.AddContent(55, _localizer["Save"]);
                     }));
                     formBuilder.CloseComponent();
 

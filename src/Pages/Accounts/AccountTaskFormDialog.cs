@@ -40,7 +40,7 @@ namespace BlazorCRM.Pages.Accounts
             builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialogBuilder =>
             {
                 dialogBuilder.OpenComponent<EditForm>(2);
-                dialogBuilder.AddAttribute(3, "Model", (object)AccountTask);
+                dialogBuilder.AddAttribute(3, "Model", AccountTask);
                 dialogBuilder.AddAttribute(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
                 dialogBuilder.AddAttribute(5, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
                 {
@@ -55,7 +55,7 @@ namespace BlazorCRM.Pages.Accounts
                         gridBuilder.AddAttribute(11, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<int?>>(12);
-                            itemBuilder.AddAttribute(13, "Label", (string)_localizer["Id"]);
+                            itemBuilder.AddAttribute(13, "Label", _localizer["Id"]);
                             itemBuilder.AddAttribute(14, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(15, "Margin", Margin.Dense);
                             itemBuilder.AddAttribute(16, "For", (Expression<Func<int?>>)(() => AccountTask.Id));
@@ -71,7 +71,7 @@ namespace BlazorCRM.Pages.Accounts
                         {
                             itemBuilder.OpenComponent<MudTextField<int>>(22);
                             itemBuilder.AddAttribute(23, "Disabled", true);
-                            itemBuilder.AddAttribute(24, "Label", (string)_localizer["Account_Id"]);
+                            itemBuilder.AddAttribute(24, "Label", _localizer["Account_Id"]);
                             itemBuilder.AddAttribute(25, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(26, "Margin", Margin.Dense);
                             itemBuilder.AddAttribute(27, "For", (Expression<Func<int>>)(() => AccountTask.AccountId));
@@ -91,7 +91,7 @@ namespace BlazorCRM.Pages.Accounts
                         gridBuilder.AddAttribute(34, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<string>>(35);
-                            itemBuilder.AddAttribute(36, "Label", (string)_localizer["Name"]);
+                            itemBuilder.AddAttribute(36, "Label", _localizer["Name"]);
                             itemBuilder.AddAttribute(37, "Class", "mt-4");
                             itemBuilder.AddAttribute(38, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(39, "For", (Expression<Func<string>>)(() => AccountTask.Name));
@@ -112,7 +112,7 @@ namespace BlazorCRM.Pages.Accounts
                         gridBuilder.AddAttribute(47, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<string>>(48);
-                            itemBuilder.AddAttribute(49, "Label", (string)_localizer["Description"]);
+                            itemBuilder.AddAttribute(49, "Label", _localizer["Description"]);
                             itemBuilder.AddAttribute(50, "Class", "mt-4");
                             itemBuilder.AddAttribute(51, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(52, "For", (Expression<Func<string>>)(() => AccountTask.Description));
@@ -133,7 +133,7 @@ namespace BlazorCRM.Pages.Accounts
                     formBuilder.AddAttribute(60, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
                     formBuilder.AddAttribute(61, "ChildContent", (RenderFragment)(buttonBuilder =>
                     {
-                        buttonBuilder.AddContent(62, (string)_localizer["Cancel"]);
+                        buttonBuilder.AddContent(62, _localizer["Cancel"]);
                     }));
                     formBuilder.CloseComponent();
 
@@ -143,7 +143,7 @@ namespace BlazorCRM.Pages.Accounts
                     formBuilder.AddAttribute(66, "ButtonType", ButtonType.Submit);
                     formBuilder.AddAttribute(67, "ChildContent", (RenderFragment)(buttonBuilder =>
                     {
-                        buttonBuilder.AddContent(68, (string)_localizer["Save"]);
+                        buttonBuilder.AddContent(68, _localizer["Save"]);
                     }));
                     formBuilder.CloseComponent();
 

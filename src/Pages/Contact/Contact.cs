@@ -262,7 +262,7 @@ namespace BlazorCRM.Pages.Contact
         {
             var parameters = new DialogParameters();
             var model = contacts.Where(x => x.Email == Email).FirstOrDefault();
-            parameters.Add("ContentText", $"{_localizer["Delete"]} {model.FirstName.ToString()}");
+            parameters.Add("ContentText", $"{_localizer["Delete"]} {model.FirstName}");
             var dialog = await _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"], parameters).Result;
             if (!dialog.Canceled)
             {

@@ -37,7 +37,7 @@ namespace BlazorCRM.Pages.Contact
             builder.AddAttribute(1, "DialogContent", (RenderFragment)(dialogBuilder =>
             {
                 dialogBuilder.OpenComponent<EditForm>(2);
-                dialogBuilder.AddAttribute(3, "Model", (object)Model);
+                dialogBuilder.AddAttribute(3, "Model", Model);
                 dialogBuilder.AddAttribute(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, OnValidSubmit));
                 dialogBuilder.AddAttribute(5, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
                 {
@@ -52,7 +52,7 @@ namespace BlazorCRM.Pages.Contact
                         gridBuilder.AddAttribute(12, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<string>>(13);
-                            itemBuilder.AddAttribute(14, "Label", (string)_localizer["First_Name"]);
+                            itemBuilder.AddAttribute(14, "Label", _localizer["First_Name"]);
                             itemBuilder.AddAttribute(15, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(16, "Margin", Margin.Dense);
                             itemBuilder.AddAttribute(17, "For", (Expression<Func<string>>)(() => Model.FirstName));
@@ -67,7 +67,7 @@ namespace BlazorCRM.Pages.Contact
                         gridBuilder.AddAttribute(23, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<string>>(24);
-                            itemBuilder.AddAttribute(25, "Label", (string)_localizer["Last_Name"]);
+                            itemBuilder.AddAttribute(25, "Label", _localizer["Last_Name"]);
                             itemBuilder.AddAttribute(26, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(27, "Margin", Margin.Dense);
                             itemBuilder.AddAttribute(28, "For", (Expression<Func<string>>)(() => Model.LastName));
@@ -84,7 +84,7 @@ namespace BlazorCRM.Pages.Contact
                     formBuilder.AddAttribute(34, "ChildContent", (RenderFragment)(itemBuilder =>
                     {
                         itemBuilder.OpenComponent<MudTextField<string>>(35);
-                        itemBuilder.AddAttribute(36, "Label", (string)_localizer["Email"]);
+                        itemBuilder.AddAttribute(36, "Label", _localizer["Email"]);
                         itemBuilder.AddAttribute(37, "Class", "mt-4");
                         itemBuilder.AddAttribute(38, "Variant", Variant.Outlined);
                         itemBuilder.AddAttribute(39, "For", (Expression<Func<string>>)(() => Model.Email));
@@ -103,7 +103,7 @@ namespace BlazorCRM.Pages.Contact
                         gridBuilder.AddAttribute(48, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<string>>(49);
-                            itemBuilder.AddAttribute(50, "Label", (string)_localizer["CountryCode"]);
+                            itemBuilder.AddAttribute(50, "Label", _localizer["CountryCode"]);
                             itemBuilder.AddAttribute(51, "Class", "mt-4");
                             itemBuilder.AddAttribute(52, "Margin", Margin.Dense);
                             itemBuilder.AddAttribute(53, "Variant", Variant.Outlined);
@@ -119,7 +119,7 @@ namespace BlazorCRM.Pages.Contact
                         gridBuilder.AddAttribute(60, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<string>>(61);
-                            itemBuilder.AddAttribute(62, "Label", (string)_localizer["Phone_Number"]);
+                            itemBuilder.AddAttribute(62, "Label", _localizer["Phone_Number"]);
                             itemBuilder.AddAttribute(63, "Class", "mt-4");
                             itemBuilder.AddAttribute(64, "Margin", Margin.Dense);
                             itemBuilder.AddAttribute(65, "Variant", Variant.Outlined);
@@ -140,7 +140,7 @@ namespace BlazorCRM.Pages.Contact
                         gridBuilder.AddAttribute(74, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<string>>(75);
-                            itemBuilder.AddAttribute(76, "Label", (string)_localizer["City"]);
+                            itemBuilder.AddAttribute(76, "Label", _localizer["City"]);
                             itemBuilder.AddAttribute(77, "Margin", Margin.Dense);
                             itemBuilder.AddAttribute(78, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(79, "For", (Expression<Func<string>>)(() => Model.City));
@@ -155,7 +155,7 @@ namespace BlazorCRM.Pages.Contact
                         gridBuilder.AddAttribute(85, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenComponent<MudTextField<string>>(86);
-                            itemBuilder.AddAttribute(87, "Label", (string)_localizer["State"]);
+                            itemBuilder.AddAttribute(87, "Label", _localizer["State"]);
                             itemBuilder.AddAttribute(88, "Margin", Margin.Dense);
                             itemBuilder.AddAttribute(89, "Variant", Variant.Outlined);
                             itemBuilder.AddAttribute(90, "For", (Expression<Func<string>>)(() => Model.State));
@@ -172,7 +172,7 @@ namespace BlazorCRM.Pages.Contact
                     formBuilder.AddAttribute(96, "ChildContent", (RenderFragment)(itemBuilder =>
                     {
                         itemBuilder.OpenComponent<MudSelect<string>>(97);
-                        itemBuilder.AddAttribute(98, "Label", (string)_localizer["Select_Country"]);
+                        itemBuilder.AddAttribute(98, "Label", _localizer["Select_Country"]);
                         itemBuilder.AddAttribute(99, "AnchorOrigin", Origin.BottomCenter);
                         itemBuilder.AddAttribute(100, "Required", true);
                         itemBuilder.AddAttribute(101, "Class", "mt-4");
@@ -201,7 +201,7 @@ namespace BlazorCRM.Pages.Contact
                     formBuilder.AddAttribute(115, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
                     formBuilder.AddAttribute(116, "ChildContent", (RenderFragment)(buttonBuilder =>
                     {
-                        buttonBuilder.AddContent(117, (string)_localizer["Cancel"]);
+                        buttonBuilder.AddContent(117, _localizer["Cancel"]);
                     }));
                     formBuilder.CloseComponent();
                     formBuilder.OpenComponent<MudButton>(119);
@@ -210,7 +210,7 @@ namespace BlazorCRM.Pages.Contact
                     formBuilder.AddAttribute(122, "ButtonType", ButtonType.Submit);
                     formBuilder.AddAttribute(123, "ChildContent", (RenderFragment)(buttonBuilder =>
                     {
-                        buttonBuilder.AddContent(124, (string)_localizer["Save"]);
+                        buttonBuilder.AddContent(124, _localizer["Save"]);
                     }));
                     formBuilder.CloseComponent();
                     formBuilder.CloseElement();

@@ -67,7 +67,7 @@ namespace BlazorCRM.Shared.Components.Authentication
             builder.AddAttribute(2, "Align", Align.Center);
             builder.AddAttribute(3, "Typo", Typo.h5);
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(titleBuilder =>
-                titleBuilder.AddContent(5, (string)_localizer["Signup to Your Account"])));
+                titleBuilder.AddContent(5, _localizer["Signup to Your Account"])));
             builder.CloseComponent();
 
             builder.OpenComponent<EditForm>(6);
@@ -91,11 +91,11 @@ namespace BlazorCRM.Shared.Components.Authentication
 
         private void BuildFormFields(RenderTreeBuilder builder)
         {
-            builder.AddContent(0, FieldItem("Name", (string)_localizer["Enter_your_name"],
+            builder.AddContent(0, FieldItem("Name", _localizer["Enter_your_name"],
                 () => register.Name, register.Name, value => register.Name = value, false));
-            builder.AddContent(1, FieldItem("Email", (string)_localizer["Enter_your_email"],
+            builder.AddContent(1, FieldItem("Email", _localizer["Enter_your_email"],
                 () => register.Email, register.Email, value => register.Email = value, false));
-            builder.AddContent(2, FieldItem("Password", (string)_localizer["Enter_your_password"],
+            builder.AddContent(2, FieldItem("Password", _localizer["Enter_your_password"],
                 () => register.Password, register.Password, value => register.Password = value, true));
 
             builder.OpenComponent<MudItem>(3);
@@ -108,7 +108,7 @@ namespace BlazorCRM.Shared.Components.Authentication
                 buttonBuilder.AddAttribute(9, "ButtonType", ButtonType.Submit);
                 buttonBuilder.AddAttribute(10, "Color", Color.Info);
                 buttonBuilder.AddAttribute(11, "ChildContent", (RenderFragment)(textBuilder =>
-                    textBuilder.AddContent(12, (string)_localizer["Create_Account"])));
+                    textBuilder.AddContent(12, _localizer["Create_Account"])));
                 buttonBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -123,7 +123,7 @@ namespace BlazorCRM.Shared.Components.Authentication
                     itemBuilder.OpenComponent<MudText>(18);
                     itemBuilder.AddAttribute(19, "Typo", Typo.inherit);
                     itemBuilder.AddAttribute(20, "ChildContent", (RenderFragment)(textBuilder =>
-                        textBuilder.AddContent(21, (string)_localizer["Already have an account?"])));
+                        textBuilder.AddContent(21, _localizer["Already have an account?"])));
                     itemBuilder.CloseComponent();
                 }));
                 footerBuilder.CloseComponent();
@@ -136,7 +136,7 @@ namespace BlazorCRM.Shared.Components.Authentication
                     itemBuilder.AddAttribute(26, "Href", "/login");
                     itemBuilder.AddAttribute(27, "Underline", Underline.None);
                     itemBuilder.AddAttribute(28, "ChildContent", (RenderFragment)(textBuilder =>
-                        textBuilder.AddContent(29, (string)_localizer["Sign In"])));
+                        textBuilder.AddContent(29, _localizer["Sign In"])));
                     itemBuilder.CloseComponent();
                 }));
                 footerBuilder.CloseComponent();

@@ -118,7 +118,7 @@ public class ProductSummary : ComponentBase
       row.AddAttribute(80, "ChildContent", (RenderFragment)(td =>
       {
         td.OpenComponent<MudChip<string>>(81);
-        td.AddAttribute(82, "Color", (Color)Enum.Parse(typeof(Color), context.Color));
+        td.AddAttribute(82, "Color", Enum.Parse<Color>(context.Color));
         td.AddAttribute(83, "ChildContent", (RenderFragment)(chip => chip.AddContent(84, context.Status)));
         td.CloseComponent();
       }));

@@ -35,7 +35,7 @@ namespace BlazorCRM.Shared.Components.Card.Dashboard
                     content.AddAttribute(7, "Typo", Typo.h6);
                     content.AddAttribute(8, "ChildContent", (RenderFragment)(text =>
                     {
-                        text.AddContent(9, (string)_localizer["Countrywise Sales"]);
+                        text.AddContent(9, _localizer["Countrywise Sales"]);
                     }));
                     content.CloseComponent();
                     content.AddMarkupContent(10, "\r\n        ");

@@ -31,7 +31,7 @@ namespace BlazorCRM.Shared.Components.Card.Dashboard
                     content.AddAttribute(7, "Typo", Typo.h5);
                     content.AddAttribute(8, "ChildContent", (RenderFragment)(text =>
                     {
-                        text.AddContent(9, (string)_localizer["Monthly Profits"]);
+                        text.AddContent(9, _localizer["Monthly Profits"]);
                     }));
                     content.CloseComponent();
                     content.AddMarkupContent(10, "\r\n        ");
@@ -63,7 +63,7 @@ namespace BlazorCRM.Shared.Components.Card.Dashboard
                             left.AddAttribute(28, "Typo", Typo.caption);
                             left.AddAttribute(29, "ChildContent", (RenderFragment)(text =>
                             {
-                                text.AddContent(30, (string)_localizer["Last Month"]);
+                                text.AddContent(30, _localizer["Last Month"]);
                             }));
                             left.CloseComponent();
                         }));
@@ -105,7 +105,7 @@ namespace BlazorCRM.Shared.Components.Card.Dashboard
                             left.AddAttribute(54, "Typo", Typo.caption);
                             left.AddAttribute(55, "ChildContent", (RenderFragment)(text =>
                             {
-                                text.AddContent(56, (string)_localizer["Last Month"]);
+                                text.AddContent(56, _localizer["Last Month"]);
                             }));
                             left.CloseComponent();
                         }));

@@ -16,11 +16,9 @@ namespace BlazorCRM.Service
         {
             try
             {
-                var byteArray = fileData.FileBytes;
-                var fileName = fileData.FileName;
-                using (var streamRef = new DotNetStreamReference(stream: new MemoryStream(byteArray)))
+                using (var streamRef = new DotNetStreamReference(stream: new MemoryStream(fileData.FileBytes)))
                 {
-                    await _jsRuntime.InvokeVoidAsync("downloadFileFromStream", fileName, streamRef);
+                    await _jsRuntime.InvokeVoidAsync("downloadFileFromStream", fileData.FileName, streamRef);
                 }
             }
             catch (Exception ex)
@@ -33,9 +31,7 @@ namespace BlazorCRM.Service
         {
             try
             {
-                var byteArray = fileData.FileBytes;
-                var fileType = fileData.FileType;
-                await _jsRuntime.InvokeVoidAsync("openFileInNewTab", fileData.FileBytes, fileType);
+                await _jsRuntime.InvokeVoidAsync("openFileInNewTab", fileData.FileBytes, fileData.FileType);
             }
             catch (Exception ex)
             {

@@ -33,7 +33,7 @@ namespace BlazorCRM.Pages.Accounts
 
         [Inject]
         private IStringLocalizer<BlazorCRM.Resources.Resource> _localizer { get; set; }
-        public bool loadingContacts = true;
+        public bool loadingAccounts = true;
 
         public IList<AccountViewModel> accounts = new List<AccountViewModel>();
 
@@ -48,7 +48,7 @@ namespace BlazorCRM.Pages.Accounts
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudTable<AccountViewModel>>(0);
-            builder.AddAttribute(1, "Loading", loadingContacts);
+            builder.AddAttribute(1, "Loading", loadingAccounts);
             builder.AddAttribute(2, "Items", accounts);
             builder.AddAttribute(3, "Hover", true);
             builder.AddAttribute(4, "ToolBarContent", (RenderFragment)(toolbar =>
@@ -196,7 +196,7 @@ namespace BlazorCRM.Pages.Accounts
             }
             finally 
             { 
-                loadingContacts = false; 
+                loadingAccounts = false; 
             }
         }
 
@@ -206,10 +206,10 @@ namespace BlazorCRM.Pages.Accounts
 
             if (!result.Canceled)
             {
-                AccountViewModel userModel = result.Data as AccountViewModel;
-                if (!accounts.Any(c => c.PrimaryContact == userModel.PrimaryContact))
+                AccountViewModel account = result.Data as AccountViewModel;
+                if (!accounts.Any(c => c.PrimaryContact == account.PrimaryContact))
                 {
-                    accounts.Add(userModel);
+                    accounts.Add(account);
                     _snakBar.Add(_localizer["Item_Added"], Severity.Success);
                 }
                 else
@@ -230,25 +230,24 @@ namespace BlazorCRM.Pages.Accounts
 
             AccountViewModel model = accounts.Where(x => x.PrimaryContact == PrimaryContact).FirstOrDefault();
 
-            var userModel = CloneInstance.Clone(model);
+            var modelClone = CloneInstance.Clone(model);
 
             int index = accounts.IndexOf(model);
 
            
 
             DialogParameters parameters = new DialogParameters();
-            parameters["Account"] = userModel;
+            parameters["Account"] = modelClone;
 
             var result = await _dialog.Show<AccountFormDialog>(_localizer["Edit"], parameters, _dialogOption).Result;
 
             if (!result.Canceled)
             {
-                var userEditModel = result.Data as AccountViewModel;
-                var User = userEditModel.PrimaryContact;
+                var account = result.Data as AccountViewModel;
 
-                if (User == PrimaryContact)
+                if (account.PrimaryContact == PrimaryContact)
                 {
-                    accounts[index] = userEditModel;
+                    accounts[index] = account;
                     _snakBar.Add(_localizer["Item_Updated"], Severity.Success);
                 }
                 else
@@ -259,18 +258,18 @@ namespace BlazorCRM.Pages.Accounts
         }
         async Task DeleteAccount(string PrimaryContact)
         {
-            DialogParameters P = new DialogParameters();
+            DialogParameters parameters = new DialogParameters();
             var account = accounts.Where(x => x.PrimaryContact == PrimaryContact).FirstOrDefault();
 
-            P.Add("ContentText", $"{_localizer["Delete"]} {account.AccountName}");
+            parameters.Add("ContentText", $"{_localizer["Delete"]} {account.AccountName}");
 
-            var result = await _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"], P).Result;
+            var result = await _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"], parameters).Result;
 
             if (!result.Canceled)
             {
-                var user = accounts.Where(x => x.PrimaryContact == PrimaryContact).FirstOrDefault();
+                var item = accounts.Where(x => x.PrimaryContact == PrimaryContact).FirstOrDefault();
 
-                if (user is not null)
+                if (item is not null)
                 {
                     accounts.Remove(account);
                     _snakBar.Add(_localizer["Item_Deleted"], Severity.Success);

@@ -110,7 +110,7 @@ namespace BlazorCRM.Pages.Accounts
                         item.OpenComponent<MudIconButton>(61);
                         item.AddAttribute(62, "Size", Size.Small);
                         item.AddAttribute(63, "Icon", Icons.Material.Filled.Delete);
-                        item.AddAttribute(64, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteTask(context.Email)));
+                        item.AddAttribute(64, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteContact(context.Email)));
                         item.CloseComponent();
                     }));
                     cell.CloseComponent();
@@ -152,7 +152,7 @@ namespace BlazorCRM.Pages.Accounts
         {
             Contacts = DataService.ContactViewModelData.Where(x => AccountContacts.ContactsEmail.Contains(x.Email)).ToList();
         }
-        private async Task DeleteTask(string email)
+        private async Task DeleteContact(string email)
         {
             var result = await _dialog.Show<DeleteConfirmationDialog>(@_localizer["Delete"]).Result;
             if (!result.Canceled)
@@ -177,10 +177,10 @@ namespace BlazorCRM.Pages.Accounts
             var result = await _dialog.Show<AccountContactFormDialog>(@_localizer["Add_Contacts"], param, _dialogOption).Result;
             if (!result.Canceled)
             {
-                List<string> emailString = result.Data as List<string>;
+                List<string> emails = result.Data as List<string>;
                 if (AccountContacts != null)
                 {
-                    AccountContacts.ContactsEmail.AddRange(emailString);
+                    AccountContacts.ContactsEmail.AddRange(emails);
                     _snakBar.Add(@_localizer["Item_Added"], Severity.Success);
                     FetchData();
                 }

@@ -202,8 +202,8 @@ namespace BlazorCRM.Pages.Accounts
                 var result = await dialog.Result;
                 if (!result.Canceled)
                 {
-                    var action = AccountNotes.Where(x => x.Id == Id).FirstOrDefault();
-                    if (action != null)
+                    var note = AccountNotes.Where(x => x.Id == Id).FirstOrDefault();
+                    if (note != null)
                     {
                         AccountNotes.Remove(item);
                         DataService.AccountNoteViewModelData.Remove(item);

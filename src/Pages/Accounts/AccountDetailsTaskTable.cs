@@ -165,10 +165,10 @@ namespace BlazorCRM.Pages.Accounts
 
                 var parameters = new DialogParameters { { "AccountTask", task }, { "AccountId", AccountId } };
 
-                var dialog = await _dialog.Show<AccountTaskFormDialog>(_localizer["Edit"], parameters, _dialogOption).Result;
-                if (!dialog.Canceled)
+                var result = await _dialog.Show<AccountTaskFormDialog>(_localizer["Edit"], parameters, _dialogOption).Result;
+                if (!result.Canceled)
                 {
-                    var resultTask = dialog.Data as AccountTaskViewModel;
+                    var resultTask = result.Data as AccountTaskViewModel;
 
                     if (resultTask.Id == Id)
                     {
@@ -194,8 +194,8 @@ namespace BlazorCRM.Pages.Accounts
 
                 paramaters.Add("ContentText", _localizer["Delete"] + " " + task.Name);
 
-                var dialog = await _dialog.Show<Shared.Components.DeleteConfirmationDialog>(_localizer["Delete"], paramaters).Result;
-                if (!dialog.Canceled)
+                var result = await _dialog.Show<Shared.Components.DeleteConfirmationDialog>(_localizer["Delete"], paramaters).Result;
+                if (!result.Canceled)
                 {
                     if (AccountTasks.Where(x => x.Id == Id).FirstOrDefault() is not null)
                     {
@@ -215,10 +215,10 @@ namespace BlazorCRM.Pages.Accounts
         private async Task OpenAddTaskViewModelDialog(int AccountId)
         {
             var parameters = new DialogParameters { { "AccountId", AccountId } };
-            var dialog = await _dialog.Show<AccountTaskFormDialog>(_localizer["New_Task"], parameters, _dialogOption).Result;
-            if (!dialog.Canceled)
+            var result = await _dialog.Show<AccountTaskFormDialog>(_localizer["New_Task"], parameters, _dialogOption).Result;
+            if (!result.Canceled)
             {
-                var newTask = dialog.Data as AccountTaskViewModel;
+                var newTask = result.Data as AccountTaskViewModel;
 
                 if (AccountTasks.Any(c => c.Id == newTask.Id) is not true)
                 {

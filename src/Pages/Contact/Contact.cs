@@ -230,14 +230,14 @@ namespace BlazorCRM.Pages.Contact
         private async Task EditContact(string Email)
         {
 
-            var product = contacts.Where(x => x.Email == Email).FirstOrDefault();
+            var model = contacts.Where(x => x.Email == Email).FirstOrDefault();
 
             //clone current value
-            var productClone = CloneInstance.Clone(product);
-            var _index = contacts.IndexOf(product);
+            var modelClone = CloneInstance.Clone(model);
+            var index = contacts.IndexOf(model);
 
             //open dialog with value
-            var parameters = new DialogParameters { ["Model"] = productClone };
+            var parameters = new DialogParameters { ["Model"] = modelClone };
             var result = await _dialog.Show<ContactFormDialog>(_localizer["Edit"], parameters, _dialogOption).Result;
 
             if (!result.Canceled)
@@ -245,7 +245,7 @@ namespace BlazorCRM.Pages.Contact
                 var contact = result.Data as ContactViewModel;
                 if (contact.Email == Email || !contacts.Any(p => p.Email == contact.Email))
                 {
-                    contacts[_index] = contact;
+                    contacts[index] = contact;
                     foreach (var link in DataService.AccountsContactViewModelData)
                         link.ContactsEmail = link.ContactsEmail.Select(e => e == Email ? contact.Email : e).ToList();
                     _snakBar.Add(_localizer["Item_Updated"], Severity.Success);
@@ -263,8 +263,8 @@ namespace BlazorCRM.Pages.Contact
             var parameters = new DialogParameters();
             var model = contacts.Where(x => x.Email == Email).FirstOrDefault();
             parameters.Add("ContentText", $"{_localizer["Delete"]} {model.FirstName}");
-            var dialog = await _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"], parameters).Result;
-            if (!dialog.Canceled)
+            var result = await _dialog.Show<DeleteConfirmationDialog>(_localizer["Delete"], parameters).Result;
+            if (!result.Canceled)
             {
 
                 var item = contacts.Where(x => x.Email == Email).FirstOrDefault();

@@ -24,6 +24,7 @@ namespace BlazorCRM.Service
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
         }
 
@@ -36,6 +37,7 @@ namespace BlazorCRM.Service
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
         }
     }

@@ -4,6 +4,8 @@ using BlazorCRM.Pages.Accounts;
 using Bunit;
 using Bunit.Rendering;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.JSInterop;
 using MudBlazor;
 
 namespace BlazorCRM.Tests;
@@ -45,6 +47,7 @@ public class AccountDetailsTests : CrmTestContext
         Assert.DoesNotContain("globex.pdf", page.Markup);
         page = RenderDetails(2, "Attachments");
         Assert.Contains("globex.pdf", page.Markup);
+        Assert.NotEmpty(RenderPage<AccountDetails>(("AccountNumber", "abc")).FindAll("table"));
     }
 
     [Fact]
@@ -175,16 +178,16 @@ public class AccountDetailsTests : CrmTestContext
         type.InvokeAsync(() => type.Instance.ValueChanged.InvokeAsync(ActivityType.Meeting));
         var dates = page.FindComponents<MudDatePicker>();
         dates[0].InvokeAsync(() => dates[0].Instance.DateChanged.InvokeAsync(new DateTime(2027, 1, 5)));
-        dates[1].InvokeAsync(() => dates[1].Instance.DateChanged.InvokeAsync(new DateTime(2027, 1, 5)));
+        dates[1].InvokeAsync(() => dates[1].Instance.DateChanged.InvokeAsync(new DateTime(2027, 1, 6)));
         var times = page.FindComponents<MudTimePicker>();
-        times[0].InvokeAsync(() => times[0].Instance.TimeChanged.InvokeAsync(new TimeSpan(9, 30, 0)));
-        times[1].InvokeAsync(() => times[1].Instance.TimeChanged.InvokeAsync(new TimeSpan(11, 0, 0)));
+        times[0].InvokeAsync(() => times[0].Instance.TimeChanged.InvokeAsync(TimeSpan.Zero));
+        times[1].InvokeAsync(() => times[1].Instance.TimeChanged.InvokeAsync(TimeSpan.Zero));
         Submit(page);
         page.WaitForAssertion(() => Assert.Contains("Site visit", page.Find("table").TextContent));
         var row = page.FindAll("tr").Single(r => r.TextContent.Contains("Site visit")).TextContent;
         Assert.Contains("Meeting", row);
-        Assert.Contains("05 January 2027 09:30 AM", row);
-        Assert.Contains("05 January 2027 11:00 AM", row);
+        Assert.Contains("05 January 2027 12:00 AM", row);
+        Assert.Contains("06 January 2027 12:00 AM", row);
         Assert.Contains(DataService.AccountsActivityViewModelData, a => a.AccountId == 2 && a.Title == "Site visit");
 
         var id = DataService.AccountsActivityViewModelData.Single(a => a.Title == "Site visit").Id;
@@ -194,7 +197,8 @@ public class AccountDetailsTests : CrmTestContext
         Fill(page, "Title", "Office visit");
         Submit(page);
         page.WaitForAssertion(() => Assert.Contains("Office visit", page.Find("table").TextContent));
-        Assert.Equal(id, DataService.AccountsActivityViewModelData.Single(a => a.Title == "Office visit").Id);
+        var edited = DataService.AccountsActivityViewModelData.Single(a => a.Title == "Office visit");
+        Assert.Equal((id, new DateTime(2027, 1, 5), new DateTime(2027, 1, 6)), (edited.Id, edited.From, edited.To));
         Assert.DoesNotContain(DataService.AccountsActivityViewModelData, a => a.Title == "Site visit");
 
         ClickRowAction(page, "Office visit", 1);
@@ -224,6 +228,16 @@ public class AccountDetailsTests : CrmTestContext
 
         ClickRowAction(page, "first.txt", 1);
         Assert.Equal("first.txt", JSInterop.VerifyInvoke("downloadFileFromStream").Arguments[0]);
+
+        var snackbar = Services.GetRequiredService<ISnackbar>();
+        JSInterop.SetupVoid("openFileInNewTab", _ => true).SetException(new JSException("openFileInNewTab is not defined"));
+        JSInterop.SetupVoid("downloadFileFromStream", _ => true).SetException(new JSException("downloadFileFromStream is not defined"));
+        foreach (var action in new[] { 0, 1 })
+        {
+            snackbar.Clear();
+            ClickRowAction(page, "first.txt", action);
+            Assert.Contains(snackbar.ShownSnackbars, s => s.Message == "Something went wrong");
+        }
 
         ClickRowAction(page, "first.txt", 2);
         ClickButton(page, "Delete");

@@ -247,9 +247,9 @@ namespace BlazorCRM.Pages.Accounts
         {
             AccountActivity.AccountId = AccountId;
             fromDate = AccountActivity.From == DateTime.MinValue ? DateTime.Now.Date : AccountActivity.From.Date;
-            fromTime = AccountActivity.From.TimeOfDay == TimeSpan.Zero ? DateTime.Now.TimeOfDay : AccountActivity.From.TimeOfDay;
+            fromTime = AccountActivity.From == DateTime.MinValue ? DateTime.Now.TimeOfDay : AccountActivity.From.TimeOfDay;
             toDate = AccountActivity.To == DateTime.MinValue ? DateTime.Now.Date : AccountActivity.To.Date;
-            toTime = AccountActivity.To.TimeOfDay == TimeSpan.Zero ? DateTime.Now.TimeOfDay : AccountActivity.To.TimeOfDay;
+            toTime = AccountActivity.To == DateTime.MinValue ? DateTime.Now.TimeOfDay : AccountActivity.To.TimeOfDay;
         }
 
         void Cancel() => MudDialog.Cancel();

@@ -160,7 +160,7 @@ namespace BlazorCRM.Pages.Accounts
                 panel.AddAttribute(3, "ChildContent", (RenderFragment)(item =>
                 {
                     item.OpenComponent<TTable>(0);
-                    item.AddAttribute(1, "AccountId", int.Parse(AccountNumber));
+                    item.AddAttribute(1, "AccountId", int.TryParse(AccountNumber, out var accountId) ? accountId : 0);
                     item.CloseComponent();
                 }));
                 panel.CloseComponent();

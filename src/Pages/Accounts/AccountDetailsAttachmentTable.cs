@@ -230,11 +230,25 @@ public class AccountDetailsAttachmentTable : ComponentBase
 
     private async Task OpenAttachment(FileData file)
     {
-        await _fileManagerService.OpenFile(file);
+        try
+        {
+            await _fileManagerService.OpenFile(file);
+        }
+        catch (Exception)
+        {
+            _snakBar.Add(_localizer["Global_Error"], Severity.Error);
+        }
     }
     private async Task DownloadAttachment(FileData file)
     {
-        await _fileManagerService.DownloadFile(file);
+        try
+        {
+            await _fileManagerService.DownloadFile(file);
+        }
+        catch (Exception)
+        {
+            _snakBar.Add(_localizer["Global_Error"], Severity.Error);
+        }
     }
 
     private async Task DeleteAttachment(int id)

@@ -141,6 +141,7 @@ namespace BlazorCRM.Pages.Accounts
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                _snakBar.Add(_localizer["Global_Error"], Severity.Error);
             }
             finally
             {
